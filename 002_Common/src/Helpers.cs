@@ -11,7 +11,7 @@ namespace Common
         /// The 'T' and 'Z' are copied as literal characters, and the value is not converted. A
         /// local time therefore comes out marked as UTC unless the caller passes a UTC value.
         /// </summary>
-        public static string GetODataDateString(DateTime date)
+        public static string GetODataDateString(this DateTime date)
         {
             return date.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
         }
