@@ -3,5 +3,5 @@ namespace WelteRo.Models
 	/// <summary>
 	/// Values are fixed at 1 and 2.
 	/// </summary>
-	public enum UserFeedbackType { Suggestion = 1, FailureReport = 2 }
+	public enum UserFeedbackType { Suggestions = 1, AppFailures = 2 }
 }

@@ -83,7 +83,7 @@ namespace JaldeVia.Test.ViewModels
 
         public static CommonInfoViewModel Instance => instance ?? (instance = new CommonInfoViewModel());
 
-        private CommonInfoViewModel() : base(showOfflineErrors: true)
+        private CommonInfoViewModel() : base(skipCommonInfo: true)
         {
             ThemeManager = new ThemeManager(CustomizationSettings.OverrideDefaultsWithCustomTheme, CustomizationSettings.OverrideDefaultMainLogo);
             Dpi = App.Dpi;

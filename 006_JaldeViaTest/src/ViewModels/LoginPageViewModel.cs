@@ -4,7 +4,6 @@ using WelteRo;
 using WelteRo.ApiAccess;
 using WelteRo.Models;
 using WelteRo.ApiAccess.Auth;
-using WelteRo.Controllers;
 using Xamarin.Essentials;
 using Common;
 using System.Runtime.CompilerServices;
@@ -210,6 +209,8 @@ namespace JaldeVia.Test.ViewModels
             UserName = "";
             Password = "";
         }
+
+        private void RaiseOneNotifyPropertyChanged([CallerMemberName] string propertyName = null) => OnPropertyChanged(propertyName);
 
         /// <summary>
         /// Polls once a second and writes settings only when the token JSON has changed.

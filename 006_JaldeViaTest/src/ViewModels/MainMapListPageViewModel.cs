@@ -1,6 +1,5 @@
 using Common;
 using MapControl.Logic.Maps;
-using WelteRo.Helpers;
 using WelteRo.Models;
 using JaldeVia.Test.Interfaces;
 using JaldeVia.Test.Models;

@@ -14,8 +14,6 @@ using WelteRo.Models;
 using JaldeVia.Test.Logic.ActiveTracking;
 using JaldeVia.Test.Resources;
 using JaldeVia.Test.Utils;
-using JaldeVia.Test.Utils.Helpers;
-using JaldeVia.Test.Utils.ValueConverters;
 
 namespace JaldeVia.Test.ViewModels
 {

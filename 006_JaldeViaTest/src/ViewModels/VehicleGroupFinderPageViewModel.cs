@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using WelteRo.ApiAccess;
-using JaldeVia.Test.Resx;
 
 namespace JaldeVia.Test.ViewModels
 {

@@ -1,5 +1,4 @@
 using Common;
-using MapControl.Logic.DataLogic;
 using MapControl.Logic.Maps;
 using WelteRo;
 using WelteRo.Models;

@@ -1,11 +1,9 @@
 using Common;
-using MapControl.Logic.DataLogic;
 using MapControl.Logic.Maps;
 using Xamarin.Forms.Maps;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Resources;
 using MapControl.Models.Plotting;
 
 namespace MapControl.Models.Plotting

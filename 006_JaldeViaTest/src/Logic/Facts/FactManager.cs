@@ -1,7 +1,6 @@
 using JaldeVia.Test.Models;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using JaldeVia.Test.LocationProvider;
 using JaldeVia.Test.ViewModels;
 using JaldeVia.Test.Pages.Facts.Places;
 using JaldeVia.Test.Pages.Facts.Notifications;
@@ -10,7 +9,6 @@ using JaldeVia.Test.Pages.Facts.Exceptions;
 using JaldeVia.Test.Pages.Facts.Alerts;
 using JaldeVia.Test.Pages.Facts.Driving;
 using JaldeVia.Test.Pages.Facts.Trips;
-using JaldeVia.Test.Pages.Facts.PlaceGroups;
 using Common;
 
 namespace JaldeVia.Test.Logic.Facts

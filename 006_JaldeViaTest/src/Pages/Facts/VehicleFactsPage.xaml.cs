@@ -1,6 +1,4 @@
 using System;
-using WelteRo.ApiServices;
-using WelteRo.ApiServices.Impl;
 using WelteRo.Models;
 using JaldeVia.Test.Logic;
 using JaldeVia.Test.Views.Common;

@@ -6,5 +6,15 @@ namespace JaldeVia.Test.Pages.MainMap
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainMapListPageAlertsView : ContentView
 	{
+		JaldeVia.Test.ViewModels.MainMapListPageAlertsViewModel viewModel;
+		
+		public MainMapListPageAlertsView (JaldeVia.Test.ViewModels.MainMapListPageViewModel	parentViewModel)
+		{
+			this.InitializeComponent ();
+			this.viewModel	=	new JaldeVia.Test.ViewModels.MainMapListPageAlertsViewModel (parentViewModel);
+			// XAML bindings such as Entities, LoadingCommand and IsRefreshing resolve against this
+			// alerts view model, built from the parent's view model.
+			this.BindingContext	=	this.viewModel;
+		}		
 	}
 }

@@ -1,4 +1,3 @@
-using JaldeVia.Test.Classes;
 using JaldeVia.Test.Pages.Facts;
 using JaldeVia.Test.Logic;
 using JaldeVia.Test.Resources;

@@ -1,7 +1,5 @@
 using WelteRo.ApiAccess;
-using WelteRo.Helpers;
 using WelteRo.Models;
-using JaldeVia.Test.Helpers;
 using JaldeVia.Test.Interfaces;
 using JaldeVia.Test.Pages.Facts;
 using JaldeVia.Test.Pages.Finders;

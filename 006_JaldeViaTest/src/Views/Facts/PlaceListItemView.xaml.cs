@@ -1,6 +1,4 @@
-using JaldeVia.Test.Mediators.ModelMediator;
 using JaldeVia.Test.Models;
-using JaldeVia.Test.ViewModels.Facts;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

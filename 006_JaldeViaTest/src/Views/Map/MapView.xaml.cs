@@ -342,7 +342,7 @@ namespace JaldeVia.Test.Views.Map
                 await mapViewModel.AddCurrentItemToMainMap();
                 // The confirmation shows after the await completes, so it does not appear if
                 // adding throws.
-                AppResources.PinnedToMainMap.ShortAlert();
+                Toast.ShortAlert(AppResources.PinnedToMainMap);
             }
         }
 

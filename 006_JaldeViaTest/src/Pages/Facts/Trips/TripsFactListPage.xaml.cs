@@ -3,7 +3,6 @@ using DLToolkit.Forms.Controls;
 using WelteRo.Models;
 using JaldeVia.Test.Models;
 using JaldeVia.Test.ViewModels;
-using Plugin.Multilingual;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,21 +8,6 @@ using Xamarin.Forms.Xaml;
 namespace JaldeVia.Test.Pages.MainMap
 {
     [XamlCompilation (XamlCompilationOptions.Compile)]
-    public partial class MainMapMapPage : SlideOverKit.MenuContainerPage
-    {
-        private MainMapMapPageViewModel viewModel;
-
-        public MainMapMapPage ()
-        {
-            InitializeComponent ();
-            NavigationPage.SetBackButtonTitle (this, "");
-            this.viewModel = MainMapMapPageViewModel.Instance;
-            this.BindingContext = viewModel;
-            viewModel.PlotAll ();
-        }
-    }
-
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class MainMapPage : TabbedPage
     {
         public MainMapPage ()
