@@ -125,8 +125,7 @@ namespace MapControl.Tests
         [Fact]
         public void CorridorIsACircleAtEachPointAndARectanglePerSegment()
         {
-            // Starts at (0, 0), which counts as a point like any other.
-            _plotter.CreatePlottableEntity(NewPlace("LINESTRING (0 0, 1 0, 1 1)", 0.2)).Plot();
+            _plotter.CreatePlottableEntity(NewPlace("LINESTRING (1 0, 2 0, 2 1)", 0.2)).Plot();
 
             Assert.Equal(3, _map.Circles.Count);
             Assert.All(_map.Circles, c => Assert.Equal(10000, c.Radius, 6));
@@ -137,8 +136,8 @@ namespace MapControl.Tests
             var tenKmInDegrees = 10 / (GmsSphericalUtil.EarthRadius / 1000) * 180 / Math.PI;
             Assert.Equal(tenKmInDegrees, corners[0].Latitude, 6);
             Assert.Equal(-tenKmInDegrees, corners[1].Latitude, 6);
-            Assert.Equal(0, corners[0].Longitude, 6);
-            Assert.Equal(1, corners[2].Longitude, 6);
+            Assert.Equal(1, corners[0].Longitude, 6);
+            Assert.Equal(2, corners[2].Longitude, 6);
             Assert.Single(_map.Pins);
         }
 

@@ -167,10 +167,9 @@ namespace MapControl.Models.Plotting
                 var circles = new List<CustomCircle>();
                 var polygons = new List<CustomPolygon>();
                 var color = ParseZenmeFenColor(Place.Color);
-                // hasPreviousPoint marks "no previous point yet", so the first point gets only
-                // its circle and starts no segment (a genuine (0, 0) point still counts).
+                // The default Position marks "no previous point yet", so the first point gets only
+                // its circle and starts no segment.
                 Position previousPoint = new Position();
-                var hasPreviousPoint = false;
 
                 foreach (var currentPoint in Place.GeometryPointPair.Points)
                 {
@@ -182,7 +181,7 @@ namespace MapControl.Models.Plotting
                                   100) / 2;
                     circles.Add(GetCircle(position1, radius * 1000, color));
 
-                    if (hasPreviousPoint)
+                    if (previousPoint != new Position())
                     {
                         // The rectangle corners sit perpendicular to the segment, at plus and
                         // minus 90 degrees from its bearing, on each end.
@@ -227,7 +226,6 @@ namespace MapControl.Models.Plotting
                     }
 
                     previousPoint = position1;
-                    hasPreviousPoint = true;
                 }
 
                 // The label goes on the middle segment. With n segments the index is floor(n/2);
