@@ -13,13 +13,7 @@ namespace JaldeVia.Test.Pages
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LoginPage : ContentPage
     {
-        /// <summary>
-        /// Taps on the logo that show or hide the environment picker.
-        /// </summary>
-        private const int EnvironmentPickerTaps = 5;
-
         private readonly LoginPageViewModel viewModel;
-        private int logoTaps;
 
         public LoginPage()
         {
@@ -43,16 +37,6 @@ namespace JaldeVia.Test.Pages
             if (!viewModel.IsError && viewModel.IsLoading)
             {
                 Application.Current.MainPage = new MainMenuMasterDetail();
-            }
-        }
-
-        private void OnLogoTapped(object sender, EventArgs e)
-        {
-            logoTaps++;
-            if (logoTaps == EnvironmentPickerTaps)
-            {
-                logoTaps = 0;
-                viewModel.IsEnvironmentPickerVisible = !viewModel.IsEnvironmentPickerVisible;
             }
         }
 
