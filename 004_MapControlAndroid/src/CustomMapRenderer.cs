@@ -16,6 +16,7 @@ using System.Diagnostics;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 using Android.Views;
 using Math = System.Math;
@@ -24,7 +25,6 @@ using Color = Xamarin.Forms.Color;
 using Circle = Android.Gms.Maps.Model.Circle;
 using Polygon = Android.Gms.Maps.Model.Polygon;
 using Polyline = Android.Gms.Maps.Model.Polyline;
-using Velvevia.Simple.Logic.Helpers;
 using GmsSphericalUtil = MapControl.Logic.Maps.GmsSphericalUtil;
 
 

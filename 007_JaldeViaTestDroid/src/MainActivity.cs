@@ -67,7 +67,7 @@ namespace JaldeVia.Test.Droid
             CustomizationSettings.DefaultMenuBackgroundColor = "fc494849";
             CustomizationSettings.DefaultBarBackgroundColor = "#0d385a";
             CustomizationSettings.DefaultAppBackgroundColor = null;
-            CustomizationSettings.DefaultBackgroundImageAspect = Xamarin.Forms.Aspect.AspectFill; 
+            CustomizationSettings.DefaultBackgroundImageAspect = (int)Xamarin.Forms.Aspect.AspectFill; 
             CustomizationSettings.DefaultBackgroundImageOpacity = 1;
             CustomizationSettings.ShowLoginBackgroundLogo = true;
 

@@ -1,6 +1,7 @@
 // Stand-in for Android.Content.Context, Android.Content.Res.Resources, Android.Util.DisplayMetrics,
 // Android.Content.PM (ConfigChanges, Permission) and the app's compiled resource table: ids of the
 // generated Resource classes are resolved back to their names (ids are unique per package).
+// PackageManager reads the app's AndroidManifest.xml, embedded in the activity's assembly.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,10 @@ namespace Android.Content
     public class Context : Java.Lang.Object
     {
         public virtual global::Android.Content.Res.Resources Resources => global::Android.Content.Res.Resources.System;
+
+        public global::Android.Content.PM.PackageManager PackageManager => new global::Android.Content.PM.PackageManager(GetType().Assembly);
+
+        public string PackageName => PackageManager.Manifest.Attribute("package")?.Value;
     }
 }
 
@@ -23,9 +28,65 @@ namespace Android.Content.PM
         ScreenSize = 1024
     }
 
+    public enum PackageInfoFlags
+    {
+        None = 0
+    }
+
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string VersionName { get; set; }
+        public int VersionCode { get; set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        private static readonly System.Xml.Linq.XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+        private readonly System.Reflection.Assembly _app;
+
+        internal PackageManager(System.Reflection.Assembly app)
+        {
+            _app = app;
+        }
+
+        internal System.Xml.Linq.XElement Manifest
+        {
+            get
+            {
+                using (var stream = _app.GetManifestResourceStream("AndroidManifest.xml")
+                    ?? throw new InvalidOperationException("no AndroidManifest.xml in " + _app.GetName().Name))
+                {
+                    return System.Xml.Linq.XElement.Load(stream);
+                }
+            }
+        }
+
+        /// <summary>Only the app's own package is installed.</summary>
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            var manifest = Manifest;
+            if (manifest.Attribute("package")?.Value != packageName)
+            {
+                throw new NameNotFoundException(packageName);
+            }
+
+            return new PackageInfo
+            {
+                VersionName = manifest.Attribute(AndroidNs + "versionName")?.Value,
+                VersionCode = int.TryParse(manifest.Attribute(AndroidNs + "versionCode")?.Value, out int code) ? code : 0
+            };
+        }
+
+        public class NameNotFoundException : Exception
+        {
+            public NameNotFoundException(string name) : base(name)
+            {
+            }
+        }
+    }
+
     public enum Permission
     {
-        Denied = -1,
         Granted = 0
     }
 }
@@ -44,9 +105,7 @@ namespace Android.Util
 
     public enum ComplexUnitType
     {
-        Px = 0,
-        Dip = 1,
-        Sp = 2
+        Px = 0
     }
 }
 
@@ -57,9 +116,6 @@ namespace Android.Content.Res
         public static Resources System { get; } = new Resources();
 
         public global::Android.Util.DisplayMetrics DisplayMetrics { get; } = new global::Android.Util.DisplayMetrics();
-
-        /// <summary>"type/name" of a resource id, e.g. "drawable/m1".</summary>
-        public string GetResourceName(int id) => ResourceTable.Find(id) is (string type, string name) ? type + "/" + name : throw new NotFoundException(id);
 
         public class Theme : Java.Lang.Object
         {

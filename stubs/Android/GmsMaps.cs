@@ -33,13 +33,7 @@ namespace Android.Gms.Maps
 
     public static class MapsInitializer
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static int Initialize(Context context)
-        {
-            IsInitialized = true;
-            return global::Android.Gms.Common.ConnectionResult.Success;
-        }
+        public static int Initialize(Context context) => global::Android.Gms.Common.ConnectionResult.Success;
     }
 
     public class MapView : global::Android.Views.View
@@ -240,16 +234,6 @@ namespace Android.Gms.Maps
 
             ShowInfoWindow(marker);
             AnimateCamera(CameraUpdateFactory.NewLatLng(marker.Position));
-        }
-
-        /// <summary>A tap on the map outside markers closes the open callout.</summary>
-        public void ClickMap(LatLng point) => HideInfoWindow();
-
-        /// <summary>A user's pan or zoom gesture.</summary>
-        public void Pan(LatLng target, float? zoom)
-        {
-            CameraPosition = new CameraPosition(target, Clamp(zoom ?? CameraPosition.Zoom));
-            RaiseCameraIdleLater();
         }
 
         /// <summary>Markers with neither title nor snippet get no info window.</summary>

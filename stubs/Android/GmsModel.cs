@@ -34,11 +34,6 @@ namespace Android.Gms.Maps.Model
 
         public LatLng Northeast { get; }
 
-        public LatLng Center => new LatLng((Southwest.Latitude + Northeast.Latitude) / 2, (Southwest.Longitude + Northeast.Longitude) / 2);
-
-        public bool Contains(LatLng point) => point.Latitude >= Southwest.Latitude && point.Latitude <= Northeast.Latitude
-            && point.Longitude >= Southwest.Longitude && point.Longitude <= Northeast.Longitude;
-
         public sealed class Builder : Java.Lang.Object
         {
             private readonly List<LatLng> _points = new List<LatLng>();
@@ -156,6 +151,7 @@ namespace Android.Gms.Maps.Model
         public float AnchorU { get; }
         public float AnchorV { get; }
         public bool IsRemoved { get; private set; }
+        public bool IsVisible { get; set; } = true;
 
         public bool IsInfoWindowShown => _map.InfoWindowMarker == this;
 

@@ -34,7 +34,6 @@ namespace Android.Graphics
 
         public static Color Black => new Color(0, 0, 0);
         public static Color White => new Color(255, 255, 255);
-        public static Color Transparent => new Color(0, 0, 0, 0);
 
         public int ToArgb() => _argb;
 
@@ -58,8 +57,7 @@ namespace Android.Graphics
     public enum TypefaceStyle
     {
         Normal = 0,
-        Bold = 1,
-        Italic = 2
+        Bold = 1
     }
 
     public class Typeface : Java.Lang.Object

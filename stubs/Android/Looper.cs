@@ -23,8 +23,6 @@ namespace Android.OS
         /// <summary>Exceptions thrown by UI work go here when set; otherwise they leave RunOne (a crash).</summary>
         public event Action<Exception> UnhandledException;
 
-        public Thread Thread => _thread;
-
         public bool IsCurrentThread => _thread == Thread.CurrentThread;
 
         public int RequestsInFlight => Volatile.Read(ref _requests);
@@ -70,17 +68,6 @@ namespace Android.OS
             }
         }
 
-        public TimeSpan? NextTimerDue
-        {
-            get
-            {
-                lock (_lock)
-                {
-                    return NextTimer(out _) is DateTime due ? due - DateTime.UtcNow : (TimeSpan?)null;
-                }
-            }
-        }
-
         public bool IsIdle
         {
             get
@@ -93,7 +80,7 @@ namespace Android.OS
         }
 
         /// <summary>Runs one queued item, or else one due timer, on the calling (UI) thread.</summary>
-        public bool RunOne()
+        private bool RunOne()
         {
             if (_thread == null)
             {
@@ -146,32 +133,6 @@ namespace Android.OS
             return true;
         }
 
-        /// <summary>Runs work until idle; while requests are in flight it waits for what they post.</summary>
-        public bool RunUntilIdle(TimeSpan timeout)
-        {
-            DateTime deadline = DateTime.UtcNow + timeout;
-            while (true)
-            {
-                if (RunOne())
-                {
-                    continue;
-                }
-
-                lock (_lock)
-                {
-                    if (IsIdleLocked())
-                    {
-                        return true;
-                    }
-
-                    if (!WaitLocked(deadline))
-                    {
-                        return false;
-                    }
-                }
-            }
-        }
-
         /// <summary>Runs the loop on the calling thread until cancelled.</summary>
         public void Run(CancellationToken cancellationToken)
         {
@@ -192,24 +153,6 @@ namespace Android.OS
                         }
                     }
                 }
-            }
-        }
-
-        /// <summary>For a device whose loop runs on another thread (Run): waits until idle.</summary>
-        public bool WaitUntilIdle(TimeSpan timeout)
-        {
-            DateTime deadline = DateTime.UtcNow + timeout;
-            lock (_lock)
-            {
-                while (!IsIdleLocked())
-                {
-                    if (!WaitLocked(deadline))
-                    {
-                        return false;
-                    }
-                }
-
-                return true;
             }
         }
 
@@ -290,7 +233,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
         Q = 29
     }
 

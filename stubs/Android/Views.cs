@@ -14,10 +14,7 @@ namespace Android.Views
     public enum GravityFlags
     {
         Left = 3,
-        Right = 5,
-        Top = 48,
-        Bottom = 80,
-        Center = 17
+        Right = 5
     }
 
     [Flags]
@@ -83,13 +80,10 @@ namespace Android.Views
 
         public virtual void AddView(View child) => _children.Add(child);
 
-        public void RemoveView(View child) => _children.Remove(child);
-
         public override IEnumerable<string> Describe() => _children.SelectMany(c => c.Describe());
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams(int width, int height)
@@ -211,6 +205,8 @@ namespace Android.Widget
         public string Text { get; }
 
         public ToastLength Duration { get; }
+
+        public override string ToString() => Text;
 
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text, duration);
 

@@ -39,7 +39,7 @@ namespace Launcher
   quit                       close the app
 Settings: --server URL (API at URL/api, token at URL/connect/token; default http://127.0.0.1:5080),
   --api URL, --login URL, --data FOLDER (saved properties); or JALDEVIA_SERVER, JALDEVIA_API,
-  JALDEVIA_LOGIN, JALDEVIA_DATA_DIR.";
+  JALDEVIA_LOGIN, JALDEVIA_DATA_DIR; --log FILE (the app's console output, default in the temp folder).";
 
         public string ApiAddress, LoginAddress, DataFolder;
         public bool Finished { get; private set; }
@@ -75,6 +75,8 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
             if (DataFolder != null)
                 Xamarin.Forms.Forms.PropertiesFolder = DataFolder;
 
+            // The APK holds every assembly of the app; XAML support (its resource loader) is one no code names.
+            GC.KeepAlive(typeof(Xamarin.Forms.Xaml.Extensions).Assembly);
             var type = AppDomain.CurrentDomain.GetAssemblies().Concat(new[] { typeof(JaldeVia.Test.Droid.MainActivity).Assembly }).Distinct()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
                 .First(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(Android.App.ActivityAttribute), false).Cast<Android.App.ActivityAttribute>().Any(a => a.MainLauncher));
@@ -97,15 +99,25 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
             thread.Start();
             started.Wait();
             CountRequests();
-            Android.Widget.Toast.Showing += text => Note("toast: " + text);
+            Android.Widget.Toast.Showing += toast => Note("toast: " + toast.Text);
             Xamarin.Essentials.Platform.HandOff = request => Note(request);
-            OnUi(() =>
+            try
             {
-                activity = (Activity)Activator.CreateInstance(type);
-                activity.Finishing += (sender, e) => closing = true;
-                activity.PerformCreate(null);
-                return 0;
-            });
+                OnUi(() =>
+                {
+                    activity = (Activity)Activator.CreateInstance(type);
+                    activity.Finishing += (sender, e) => closing = true;
+                    activity.PerformCreate(null);
+                    return 0;
+                });
+            }
+            catch (Exception e)
+            {
+                // The app stopped while starting, as a phone would say.
+                Note("app crashed: " + e);
+                Dispose();
+                return WithNotes("(the app has stopped)\n");
+            }
             return Show();
         }
 
@@ -176,7 +188,8 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
             var clock = Stopwatch.StartNew();
             string last = null;
             var since = TimeSpan.Zero;
-            long workSince = 0;
+            var workAt = TimeSpan.Zero;
+            long lastWork = -1;
             while (true)
             {
                 if (!ui.IsIdle)
@@ -188,15 +201,20 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                 var screen = OnUi(() => Screen.Take().ToString());
                 var work = ui.WorkDone - Interlocked.Read(ref ownWork);
                 var now = clock.Elapsed;
+                if (work != lastWork)
+                {
+                    lastWork = work;
+                    workAt = now;
+                }
                 if (screen != last)
                 {
                     last = screen;
                     since = now;
-                    workSince = work;
                 }
                 else if (waitFor == null || screen.IndexOf(waitFor, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
-                    if (work == workSince && now - since >= TimeSpan.FromMilliseconds(300) || now - since >= TimeSpan.FromSeconds(2))
+                    var quiet = TimeSpan.FromMilliseconds(300);
+                    if (now - since >= quiet && now - workAt >= quiet || now - since >= TimeSpan.FromSeconds(2))
                         return WithNotes(screen);
                 }
                 if (now >= limit)
@@ -335,9 +353,7 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                     return null;
                 case "scroll":
                     var scrolled = (ListView)Find(screen, target, s => s.Element is ListView).Element;
-                    var cells = ((ITemplatedItemsView<Cell>)scrolled).TemplatedItems;
-                    if (cells.Count > 0)
-                        scrolled.SendCellAppearing(cells[cells.Count - 1]);
+                    Screen.Appear(scrolled, ((ITemplatedItemsView<Cell>)scrolled).TemplatedItems.Count);
                     return null;
                 case "marker":
                     Tap(Find(screen, target.StartsWith("marker") ? target : int.TryParse(target, out _) ? "marker " + target : target, s => s.Name?.StartsWith("marker ") == true));
@@ -376,7 +392,7 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                 return candidates.FirstOrDefault() ?? throw new InvalidOperationException("nothing on the screen for that");
             return candidates.FirstOrDefault(s => s.Matches(target, true))
                 ?? candidates.FirstOrDefault(s => s.Matches(target, false))
-                ?? throw new InvalidOperationException("no " + target + " on the screen");
+                ?? throw new InvalidOperationException(screen.Dialog != null ? "an alert is open: answer it first" : "no " + target + " on the screen");
         }
 
         /// <summary>What a finger on it does: the nearest button, gesture, switch or list row.</summary>
@@ -420,6 +436,11 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                     spot.List.NotifyRowTapped(cells.IndexOf(spot.Cell), spot.Cell);
                     return;
                 }
+            }
+            if (spot.Element?.Parent is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
+            {
+                selectable.SelectedItem = spot.Element.BindingContext;
+                return;
             }
             if (spot.Cell != null && spot.List != null)
             {

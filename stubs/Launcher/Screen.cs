@@ -8,9 +8,9 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Android.Gms.Maps;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Dialog = Xamarin.Forms.Platform.Android.Dialog;
 using Platform = Xamarin.Forms.Platform.Android.Platform;
 
 namespace Launcher
@@ -49,18 +49,22 @@ namespace Launcher
     {
         readonly StringBuilder text = new StringBuilder();
         public readonly List<Spot> Spots = new List<Spot>();
-        public object Dialog;
-        public List<ListView> Lists = new List<ListView>();
-        public List<GoogleMap> Maps = new List<GoogleMap>();
+        public Dialog Dialog;
         public MasterDetailPage Menu;
-        public Page Current;
         int rows;
         string lastCaption;
 
         public override string ToString() => text.ToString();
 
+        static readonly PropertyInfo PlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
         public static Screen Take()
         {
+            // A page on the display is live on the platform: alerts it asked for while it was not
+            // shown yet open now (Forms holds them until then).
+            foreach (var shown in Platform.PagesInView())
+                if (!shown.IsPlatformEnabled)
+                    PlatformEnabled.SetValue(shown, true);
             var s = new Screen();
             s.Print();
             return s;
@@ -76,8 +80,7 @@ namespace Launcher
                 Line(0, "(blank screen)");
                 return;
             }
-            var modal = Platform.ModalStack.LastOrDefault();
-            Page page = modal ?? app.MainPage;
+            Page page = app.MainPage;
             NavigationPage bar = null;
             var toolbar = new List<ToolbarItem>();
             string tabs = null;
@@ -120,7 +123,6 @@ namespace Launcher
                 else
                     break;
             }
-            Current = page;
             if (bar != null)
             {
                 var title = bar.CurrentPage.Title;
@@ -138,9 +140,10 @@ namespace Launcher
                 foreach (var item in toolbar)
                 {
                     var i = item;
-                    var label = !string.IsNullOrEmpty(i.Text) ? i.Text : File(i.IconImageSource) ?? i.StyleId ?? "?";
+                    // An item shows its text, else its icon (named by its file).
+                    var label = !string.IsNullOrWhiteSpace(i.Text) ? i.Text : System.IO.Path.GetFileNameWithoutExtension(File(i.IconImageSource) ?? "") is string icon && icon.Length > 0 ? icon : i.Text ?? "";
                     parts.Add("[" + label + "]");
-                    Spots.Add(new Spot { Name = i.StyleId ?? i.AutomationId, Text = label, Element = i, Tap = () => ((IMenuItemController)i).Activate() });
+                    Spots.Add(new Spot { Name = i.StyleId ?? "toolbar " + (parts.Count), Text = label, Element = i, Tap = () => ((IMenuItemController)i).Activate() });
                 }
                 Line(0, "toolbar: " + string.Join(" ", parts));
             }
@@ -158,13 +161,13 @@ namespace Launcher
             Dialog = dialog;
             Spots.Clear();
             var buttons = new List<string>();
-            if (dialog.Buttons != null)
-                buttons.AddRange(dialog.Buttons);
+            buttons.Add(dialog.Destruction);
+            buttons.AddRange(dialog.Buttons);
             buttons.Add(dialog.Accept);
             buttons.Add(dialog.Cancel);
             buttons = buttons.Where(b => !string.IsNullOrEmpty(b)).ToList();
             var head = string.Join(" | ", new[] { dialog.Title, dialog.Message }.Where(s => !string.IsNullOrEmpty(s)));
-            Line(0, (dialog.Buttons != null ? "choose: " : "alert: ") + head);
+            Line(0, (dialog.Buttons.Count > 0 ? "choose: " : "alert: ") + head);
             Line(1, string.Join(" ", buttons.Select(b => "[" + b + "]")));
             foreach (var b in buttons)
             {
@@ -215,7 +218,7 @@ namespace Launcher
             switch (e)
             {
                 case Label l:
-                    var t = l.FormattedText?.ToString() ?? l.Text;
+                    var t = (l.FormattedText?.ToString() ?? l.Text)?.Trim();
                     if (!string.IsNullOrWhiteSpace(t))
                     {
                         // A badge: a frame around one label shows its state by its colour.
@@ -266,17 +269,19 @@ namespace Launcher
                         Line(depth, "(loading)");
                     return;
                 case Image im:
-                    if (HasTap(im) || NameOf(im) != null)
+                    if (im.Source != null && (HasTap(im) || NameOf(im) != null))
                         Add(depth, im, "Image", File(im.Source));
                     return;
                 case ListView lv:
                     PrintList(lv, depth);
                     return;
+                case ItemsView itemsView:
+                    PrintItems(itemsView, depth);
+                    return;
                 case Xamarin.Forms.Maps.Map map:
                     PrintMap(map, depth);
                     return;
             }
-            var before = Spots.Count;
             var tappable = HasTap(e) || (e is Frame || e is BoxView) && NameOf(e) != null;
             if (tappable)
             {
@@ -321,17 +326,28 @@ namespace Launcher
                     yield return t;
         }
 
+        /// <summary>A row's texts: side by side in a horizontal stack, else apart.</summary>
+        static string RowText(Element e)
+        {
+            if (e is VisualElement v && !v.IsVisible)
+                return null;
+            if (e is Label l)
+                return (l.FormattedText?.ToString() ?? l.Text)?.Trim();
+            var parts = Children(e).Select(RowText).Where(t => !string.IsNullOrEmpty(t));
+            return string.Join(e is StackLayout stack && stack.Orientation == StackOrientation.Horizontal ? " " : " | ", parts);
+        }
+
         static bool HasTap(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         void PrintList(ListView lv, int depth)
         {
-            Lists.Add(lv);
             var name = NameOf(lv);
             Line(depth, "List" + (name != null ? " #" + name : "") + (lv.IsRefreshing ? " (refreshing)" : "") + ":");
             Spots.Add(new Spot { Name = name, Element = lv, List = lv });
             if (lv.Header is View header)
                 Walk(header, depth + 1);
             var cells = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
+            Appear(lv, Math.Min(cells.Count, VisibleRows));
             var flow = lv is DLToolkit.Forms.Controls.FlowListView;
             for (var i = 0; i < cells.Count; i++)
             {
@@ -353,6 +369,51 @@ namespace Launcher
                 Walk(footer, depth + 1);
         }
 
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>> ItemViews = new System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+
+        /// <summary>A CollectionView's rows: one view per item from its template, kept while the item is.</summary>
+        void PrintItems(ItemsView items, int depth)
+        {
+            var name = NameOf(items);
+            Line(depth, "List" + (name != null ? " #" + name : "") + ":");
+            Spots.Add(new Spot { Name = name, Element = items });
+            var views = ItemViews.GetOrCreateValue(items);
+            var source = items.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+            foreach (var gone in views.Keys.Where(k => !source.Contains(k)).ToList())
+                views.Remove(gone);
+            foreach (var item in source)
+            {
+                if (!views.TryGetValue(item, out var view))
+                {
+                    var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                    var content = template?.CreateContent();
+                    view = content as View ?? (content as ViewCell)?.View ?? new Label { Text = item?.ToString() };
+                    view.BindingContext = item;
+                    view.Parent = items;
+                    views[item] = view;
+                }
+                PrintRow(null, null, view, depth + 1);
+            }
+        }
+
+        /// <summary>Rows a phone screen shows without scrolling.</summary>
+        public const int VisibleRows = 8;
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Cell, object> Appeared = new System.Runtime.CompilerServices.ConditionalWeakTable<Cell, object>();
+
+        /// <summary>The list's first rows come on the screen (ItemAppearing), as the platform reports them.</summary>
+        public static void Appear(ListView lv, int count)
+        {
+            var cells = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
+            for (var i = 0; i < count && i < cells.Count; i++)
+            {
+                var cell = cells[i];
+                if (Appeared.TryGetValue(cell, out _))
+                    continue;
+                Appeared.Add(cell, null);
+                lv.SendCellAppearing(cell);
+            }
+        }
+
         void PrintRow(ListView lv, Cell cell, Element content, int depth)
         {
             rowNow = ++rows;
@@ -368,13 +429,10 @@ namespace Launcher
             var body = text.ToString(start, text.Length - start);
             var lines = body.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList();
             text.Length = start;
-            var plain = lines.All(s => s.StartsWith("Label") || s.StartsWith("Row") || s == "(tap)" || s.StartsWith("Frame"));
+            var plain = lines.All(s => s.StartsWith("Label") || s.StartsWith("Row") || s.StartsWith("(tap)"));
             var rowName = NameOf(content);
             if (plain)
-            {
-                var words = lines.Select(s => s.StartsWith("Label") || s.StartsWith("Row") ? s.Substring(s.IndexOf(": ", StringComparison.Ordinal) + 2) : null).Where(s => s != null);
-                Line(depth, rowNow + ". " + string.Join(" | ", words));
-            }
+                Line(depth, rowNow + ". " + (cell is TextCell tc2 && content == cell ? tc2.Text + (tc2.Detail != null ? " | " + tc2.Detail : "") : RowText(content)));
             else
             {
                 Line(depth, rowNow + ".");
@@ -394,7 +452,6 @@ namespace Launcher
             Spots.Add(new Spot { Name = name, Element = map });
             if (native == null)
                 return;
-            Maps.Add(native);
             var cam = native.CameraPosition;
             if (cam != null)
                 Line(depth + 1, "camera " + Pos(cam.Target) + " zoom " + cam.Zoom.ToString("0.#", CultureInfo.InvariantCulture));

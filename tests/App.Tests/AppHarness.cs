@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using FleetApi;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
 using Xunit;
 
 // One app and one API stand-in at a time: the stand-in keeps its data in statics.

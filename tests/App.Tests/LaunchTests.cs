@@ -10,8 +10,12 @@ namespace App.Tests
             using (var app = new AppHarness("{}"))
             {
                 var screen = app.Start();
+
+                // Nothing saved: after the splash, the login page asks for the user name and password.
+                Assert.Contains("[LoginPage]", screen);
+                Assert.Contains("Entry #UserNameEntry", screen);
+                Assert.Contains("Entry #PasswordEntry", screen);
                 Assert.DoesNotContain("app crashed", screen);
-                Assert.Contains("Entry", screen);
             }
         }
     }
