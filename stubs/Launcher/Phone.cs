@@ -77,7 +77,10 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
 
             // The APK holds every assembly of the app; XAML support (its resource loader) is one no code names.
             GC.KeepAlive(typeof(Xamarin.Forms.Xaml.Extensions).Assembly);
-            var type = AppDomain.CurrentDomain.GetAssemblies().Concat(new[] { typeof(JaldeVia.Test.Droid.MainActivity).Assembly }).Distinct()
+            // The activity the app's manifest marks as the launcher's, among the app's Android assemblies.
+            var type = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Phone).Assembly).Assemblies
+                .Concat(new[] { typeof(JaldeVia.Test.Droid.MainActivity).Assembly }).Distinct()
+                .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == typeof(Activity).Assembly.GetName().Name))
                 .SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
                 .First(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(Android.App.ActivityAttribute), false).Cast<Android.App.ActivityAttribute>().Any(a => a.MainLauncher));
 
@@ -211,7 +214,7 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                     last = screen;
                     since = now;
                 }
-                else if (waitFor == null || screen.IndexOf(waitFor, StringComparison.OrdinalIgnoreCase) >= 0)
+                else if (waitFor == null || (screen + Notes()).IndexOf(waitFor, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     var quiet = TimeSpan.FromMilliseconds(300);
                     if (now - since >= quiet && now - workAt >= quiet || now - since >= TimeSpan.FromSeconds(2))
@@ -221,6 +224,12 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
                     return WithNotes(screen + (waitFor != null ? "(not shown within " + limit.TotalSeconds + " s: " + waitFor + ")\n" : "(still busy)\n"));
                 Thread.Sleep(20);
             }
+        }
+
+        string Notes()
+        {
+            lock (notes)
+                return string.Join("\n", notes);
         }
 
         string WithNotes(string screen)
@@ -318,7 +327,7 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
             {
                 case "tap":
                 case "answer":
-                    Tap(Find(screen, target, s => dialog != null || verb != "answer" || s.Tap != null));
+                    Tap(Find(screen, target, s => CanTap(s) && (dialog == null || s.Tap != null), true) ?? Find(screen, target, s => dialog == null || s.Tap != null));
                     return null;
                 case "type":
                     var input = Find(screen, target, s => s.Element is InputView || s.Element is SearchBar);
@@ -385,14 +394,28 @@ Settings: --server URL (API at URL/api, token at URL/connect/token; default http
         }
 
         /// <summary>The first spot the target names exactly, else the first whose text contains it.</summary>
-        static Spot Find(Screen screen, string target, Func<Spot, bool> fits)
+        static Spot Find(Screen screen, string target, Func<Spot, bool> fits, bool orNull = false)
         {
             var candidates = screen.Spots.Where(s => fits(s)).ToList();
-            if (string.IsNullOrEmpty(target))
-                return candidates.FirstOrDefault() ?? throw new InvalidOperationException("nothing on the screen for that");
-            return candidates.FirstOrDefault(s => s.Matches(target, true))
-                ?? candidates.FirstOrDefault(s => s.Matches(target, false))
-                ?? throw new InvalidOperationException(screen.Dialog != null ? "an alert is open: answer it first" : "no " + target + " on the screen");
+            // A number names a list row first; within it, the first control that fits.
+            var row = int.TryParse(target, out var n) ? candidates.FirstOrDefault(s => s.Row == n && s.IsRow) ?? candidates.FirstOrDefault(s => s.Row == n) : null;
+            var found = string.IsNullOrEmpty(target) ? candidates.FirstOrDefault()
+                : row ?? candidates.FirstOrDefault(s => s.Matches(target, true)) ?? candidates.FirstOrDefault(s => s.Matches(target, false));
+            if (found != null || orNull)
+                return found;
+            throw new InvalidOperationException(screen.Dialog != null ? "an alert is open: answer it first" : "no " + (target.Length > 0 ? target : "such control") + " on the screen");
+        }
+
+        /// <summary>Whether a finger on it does something.</summary>
+        static bool CanTap(Spot spot)
+        {
+            if (spot.Tap != null || spot.Cell != null && spot.List != null)
+                return true;
+            for (var e = spot.Element; e != null && !(e is Page); e = e.Parent)
+                if (e is Button || e is ImageButton || e is Switch || e is CheckBox || e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                    || e.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None)
+                    return true;
+            return false;
         }
 
         /// <summary>What a finger on it does: the nearest button, gesture, switch or list row.</summary>

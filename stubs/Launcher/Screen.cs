@@ -23,6 +23,8 @@ namespace Launcher
         /// <summary>Text of the label printed just before it (for entries and pickers).</summary>
         public string Caption;
         public int Row;
+        /// <summary>The row itself, not a control in it.</summary>
+        public bool IsRow;
         public Element Element;
         public ListView List;
         public Cell Cell;
@@ -56,15 +58,8 @@ namespace Launcher
 
         public override string ToString() => text.ToString();
 
-        static readonly PropertyInfo PlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-
         public static Screen Take()
         {
-            // A page on the display is live on the platform: alerts it asked for while it was not
-            // shown yet open now (Forms holds them until then).
-            foreach (var shown in Platform.PagesInView())
-                if (!shown.IsPlatformEnabled)
-                    PlatformEnabled.SetValue(shown, true);
             var s = new Screen();
             s.Print();
             return s;
@@ -202,12 +197,14 @@ namespace Launcher
             var paren = kind.IndexOf(" (", StringComparison.Ordinal);
             var head = name == null ? kind : paren < 0 ? kind + " #" + name : kind.Insert(paren, " #" + name);
             Line(depth, value == null ? head : head + ": " + value);
-            Spots.Add(new Spot { Name = name, Text = Plain(value), Caption = caption ?? lastCaption, Element = e, Row = rowNow, List = listNow, Cell = cellNow });
+            // A control in a list row is known by the row's texts.
+            Spots.Add(new Spot { Name = name, Text = Plain(value), Caption = caption ?? (rowNow > 0 ? rowCaption : lastCaption), Element = e, Row = rowNow, List = listNow, Cell = cellNow });
         }
 
         static string Plain(string value) => value?.Trim('[', ']', '"');
 
         int rowNow;
+        string rowCaption;
         ListView listNow;
         Cell cellNow;
 
@@ -287,10 +284,17 @@ namespace Launcher
             {
                 Line(depth, (NameOf(e) is string n ? "#" + n + " " : "") + "(tap)" + Background(e as VisualElement));
                 Spots.Add(new Spot { Name = NameOf(e), Element = e, Row = rowNow, List = listNow, Cell = cellNow, Text = string.Join(" ", Texts(e)) });
-                depth++;
             }
+            var inner = text.Length;
             foreach (var child in Children(e))
-                Walk(child, depth);
+                Walk(child, tappable ? depth + 1 : depth);
+            // Something tappable around a single line is shown on that line.
+            if (tappable && text.Length > inner && text.ToString(inner, text.Length - inner).TrimEnd('\n').IndexOf('\n') < 0)
+            {
+                var only = text.ToString(inner, text.Length - inner).Trim();
+                text.Length = inner - 1;
+                text.Append(' ').Append(only).Append('\n');
+            }
         }
 
         static IEnumerable<Element> Children(Element e)
@@ -419,6 +423,7 @@ namespace Launcher
             rowNow = ++rows;
             listNow = lv;
             cellNow = cell;
+            rowCaption = string.Join(" ", Texts(content));
             var start = text.Length;
             var spots = Spots.Count;
             if (cell is TextCell tc && content == cell)
@@ -429,7 +434,7 @@ namespace Launcher
             var body = text.ToString(start, text.Length - start);
             var lines = body.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).ToList();
             text.Length = start;
-            var plain = lines.All(s => s.StartsWith("Label") || s.StartsWith("Row") || s.StartsWith("(tap)"));
+            var plain = lines.All(s => s.StartsWith("Label") || s.StartsWith("Row") || s.StartsWith("(tap)") && (s.Length == 5 || s[5] != ' ' || s.Substring(6).StartsWith("Label") || s.Substring(6).StartsWith("{")));
             var rowName = NameOf(content);
             if (plain)
                 Line(depth, rowNow + ". " + (cell is TextCell tc2 && content == cell ? tc2.Text + (tc2.Detail != null ? " | " + tc2.Detail : "") : RowText(content)));
@@ -438,7 +443,7 @@ namespace Launcher
                 Line(depth, rowNow + ".");
                 text.Append(body);
             }
-            Spots.Insert(spots, new Spot { Row = rowNow, Name = rowName, Text = string.Join(" ", Texts(content)), Element = content, List = lv, Cell = cell });
+            Spots.Insert(spots, new Spot { IsRow = true, Row = rowNow, Name = rowName, Text = string.Join(" ", Texts(content)), Element = content, List = lv, Cell = cell });
             rowNow = 0;
             listNow = null;
             cellNow = null;
