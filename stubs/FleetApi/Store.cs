@@ -219,23 +219,23 @@ namespace FleetApi
         }
     }
 
-    /// <summary>Issued tokens: access tokens expire after ExpiresIn seconds; refresh tokens stay
-    /// valid while the server runs.</summary>
+    /// <summary>Issued tokens: access tokens expire after ExpiresIn seconds; refresh tokens are
+    /// signed with the user's password, so they outlive a restart of the server (as a real token
+    /// server's do) and stop working when the password changes.</summary>
     public static class Tokens
     {
         public static int ExpiresIn = 3600;
         public static int RefreshGrants;
         private static readonly Dictionary<string, (Guid user, DateTimeOffset expires)> access = new Dictionary<string, (Guid, DateTimeOffset)>();
-        private static readonly Dictionary<string, Guid> refresh = new Dictionary<string, Guid>();
 
         public static object Issue(Guid user)
         {
             lock (access)
             {
                 var token = Guid.NewGuid().ToString("N");
-                var refreshToken = Guid.NewGuid().ToString("N");
+                var refreshToken = user.ToString("N") + "." + Guid.NewGuid().ToString("N");
+                refreshToken += "." + Signature(refreshToken);
                 access[token] = (user, DateTimeOffset.UtcNow.AddSeconds(ExpiresIn));
-                refresh[refreshToken] = user;
                 return new Dictionary<string, object>
                 {
                     ["access_token"] = token, ["expires_in"] = ExpiresIn, ["token_type"] = "Bearer", ["refresh_token"] = refreshToken
@@ -247,10 +247,19 @@ namespace FleetApi
         {
             lock (access)
             {
-                if (token == null || !refresh.TryGetValue(token, out var user)) return null;
+                var dot = token?.LastIndexOf('.') ?? -1;
+                if (dot < 0 || Signature(token.Substring(0, dot)) != token.Substring(dot + 1)) return null;
                 RefreshGrants++;
-                return user;
+                return Guid.Parse(token.Substring(0, 32));
             }
+        }
+
+        /// <summary>HMAC of "user.nonce" keyed with that user's password; null for no such user.</summary>
+        private static string Signature(string userAndNonce)
+        {
+            var user = Guid.TryParse(userAndNonce.Split('.')[0], out var id) ? Store.Data.Users.FirstOrDefault(u => u.Id == id) : null;
+            return user == null ? null : Convert.ToHexString(System.Security.Cryptography.HMACSHA256.HashData(
+                System.Text.Encoding.UTF8.GetBytes(user.Password ?? ""), System.Text.Encoding.UTF8.GetBytes(userAndNonce)));
         }
 
         public static Guid? UserOfAccessToken(string token)

@@ -98,7 +98,7 @@ namespace Launcher
                         page = md.Master;
                         bar = null;
                         toolbar.Clear();
-                        Line(0, "== menu ==");
+                        Line(0, "== menu ==" + Background(md.Master));
                     }
                     else
                         page = md.Detail;
@@ -266,7 +266,7 @@ namespace Launcher
                         Line(depth, "(loading)");
                     return;
                 case Image im:
-                    if (im.Source != null && (HasTap(im) || NameOf(im) != null))
+                    if (im.Source != null && (HasTap(im) || NameOf(im) != null || im.Source is StreamImageSource))
                         Add(depth, im, "Image", File(im.Source));
                     return;
                 case ListView lv:
@@ -504,6 +504,18 @@ namespace Launcher
         static string Hex(int argb) => "#" + argb.ToString("X8");
 
         static string File(ImageSource source) =>
-            source is FileImageSource f ? f.File : source is UriImageSource u ? u.Uri?.ToString() : source == null ? null : "image";
+            source is FileImageSource f ? f.File : source is UriImageSource u ? u.Uri?.ToString() : source is StreamImageSource s ? Picture(s) : source == null ? null : "image";
+
+        /// <summary>A picture made from data (e.g. a logo from the server): "png 4x4", else its size.</summary>
+        static string Picture(StreamImageSource source)
+        {
+            var data = new System.IO.MemoryStream();
+            using (var stream = source.Stream(System.Threading.CancellationToken.None).Result)
+                stream.CopyTo(data);
+            var b = data.ToArray();
+            return b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G'
+                ? "png " + (b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19]) + "x" + (b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23])
+                : "image of " + b.Length + " bytes";
+        }
     }
 }
