@@ -92,11 +92,12 @@ namespace FleetApi
             }
         }
 
+        // The unit's output 1 drives the immobiliser: on while the vehicle is disabled.
         [HttpPost("api/Vehicles({key})/_.enable")]
-        public IActionResult Enable(Guid key) => Command(key, "Enable", d => d.IsEnabled = true);
+        public IActionResult Enable(Guid key) => Command(key, "Enable", d => { d.IsEnabled = true; Handlers.Switch(d, 1, false); });
 
         [HttpPost("api/Vehicles({key})/_.disable")]
-        public IActionResult Disable(Guid key) => Command(key, "Disable", d => d.IsEnabled = false);
+        public IActionResult Disable(Guid key) => Command(key, "Disable", d => { d.IsEnabled = false; Handlers.Switch(d, 1, true); });
 
         [HttpPost("api/Vehicles({key})/_.setRecoveryOn")]
         public IActionResult SetRecoveryOn(Guid key) => Command(key, "RecoveryOn", d => d.IsRecoveryOn = true);

@@ -23,12 +23,10 @@ namespace FleetApi
             {
                 var control = await r.ReadFromJsonAsync<OutputControl>(json);
                 var vehicle = Store.Data.Vehicles.FirstOrDefault(v => v.Id == control.Vehicle_Id);
-                if (vehicle == null || control.PortNo is not byte port || port < 1 || port > 16)
+                if (vehicle == null || control.PortNo is not byte port || port < 1 || port > 14)
                     return Results.BadRequest();
                 // The unit switches the port and reports its new output bits back.
-                var bit = (short)(1 << (port - 1));
-                var detail = vehicle.LastKnownDetail;
-                detail.OutputStatus = (short)(control.State ? (detail.OutputStatus ?? 0) | bit : (detail.OutputStatus ?? 0) & ~bit);
+                Switch(vehicle.LastKnownDetail, port, control.State);
                 return Results.Json(Record(vehicle, control), json);
             });
             app.MapPost("/api/UserFeedbacks", async (HttpRequest r) =>
@@ -43,6 +41,14 @@ namespace FleetApi
         private static IResult List<T>(IEnumerable<T> items) => Results.Json(new { value = items }, json);
 
         public static User UserOf(HttpContext c) => Store.Data.Users.FirstOrDefault(u => u.Id == (Guid)c.Items["user"]);
+
+        /// <summary>Sets an output as the unit reports it: ports 1-6 on bits 0-5, port 7 on from bit 8
+        /// (bits 6 and 7 are no outputs).</summary>
+        public static void Switch(LastKnownDetail detail, byte port, bool on)
+        {
+            var bit = (short)(1 << (port <= 6 ? port - 1 : port + 1));
+            detail.OutputStatus = (short)(on ? (detail.OutputStatus ?? 0) | bit : (detail.OutputStatus ?? 0) & ~bit);
+        }
 
         /// <summary>Keeps a command sent to a vehicle, answered as processed at once.</summary>
         public static OutputControl Record(Vehicle vehicle, OutputControl control)
