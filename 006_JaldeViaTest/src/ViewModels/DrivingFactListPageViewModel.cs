@@ -21,8 +21,9 @@ namespace JaldeVia.Test.ViewModels
             this.vehiclePositions.CollectionChanged += async (e, a) =>
             {
                 // Replace events are skipped, so position updates in place do not reload the list;
-                // adds, removals and resets do.
-                if (a.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+                // adds and removals do. The reset of the map's reload is skipped too: its list reload,
+                // still running when the adds come, would end empty after theirs and stop the list.
+                if (a.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Replace && a.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
                     await RefreshData();
                 }

@@ -3,16 +3,16 @@ namespace MapControl.Logic.Maps
     /// <summary>
     /// Pin icons. None (the default) draws no icon, so such a pin shows its label only. Names used
     /// by the vehicle pins that denote a renderer icon share its value (IgnitionOn is
-    /// KeyBoltGreen32). Event000 to Event345 are heading arrows in 15 degree steps, in order.
+    /// KeyBoltGreen32; Vehicle is D, the default marker). Event000 to Event345 are heading arrows in 15 degree steps, in order.
     /// </summary>
     public enum IconType
     {
         None,
-        Vehicle,
         AlertOrange,
         ExceptionRed,
         Exception = ExceptionRed,
         D,
+        Vehicle = D,
         S,
         E,
         KeyBoltGreen32,

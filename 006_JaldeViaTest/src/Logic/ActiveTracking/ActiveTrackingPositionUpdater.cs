@@ -71,7 +71,7 @@ namespace JaldeVia.Test.Logic.ActiveTracking
                         string filterString = $"$filter=utcLastModified gt {lastUpdate.GetODataDateString()}";
 
                         // Requery the last known positions with an expand on the vehicle
-                        var newPositions = await WelteRoClient.Instance.PostGetList<List<Guid>, LastKnownPosition>($"LastKnownPositions/_.getMany?{filterString}&$expand=vehicle($select=ignitionOn)", vehicleIds, "vehicleIds");
+                        var newPositions = await WelteRoClient.Instance.PostGetList<List<Guid>, LastKnownPosition>($"LastKnownPositions/_.getMany?{filterString}&$expand=vehicle($select=ignitionOn,registration)", vehicleIds, "vehicleIds");
                         if (newPositions != null && newPositions.Count > 0)
                         {
                             // Find the previous with the same last update
