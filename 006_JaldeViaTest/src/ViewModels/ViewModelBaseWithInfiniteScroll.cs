@@ -69,7 +69,6 @@ namespace JaldeVia.Test.ViewModels
                 // rows removed as duplicates make this figure smaller.
                 var page = Entities.Count / PAGE_SIZE;
                 var entities = await GetEntitiesByPageAsync(page);
-                EndLoading();
 
                 await Task.Delay(10);
                 if (entities == null || entities.Count == 0)
