@@ -282,8 +282,11 @@ namespace Launcher
             var tappable = HasTap(e) || (e is Frame || e is BoxView) && NameOf(e) != null;
             if (tappable)
             {
-                Line(depth, (NameOf(e) is string n ? "#" + n + " " : "") + "(tap)" + Background(e as VisualElement));
-                Spots.Add(new Spot { Name = NameOf(e), Element = e, Row = rowNow, List = listNow, Cell = cellNow, Text = string.Join(" ", Texts(e)) });
+                // An unnamed spot with no text shows its picture (e.g. an icon in a frame), as the finger sees it.
+                var shown = string.Join(" ", Texts(e));
+                var picture = NameOf(e) == null && shown.Length == 0 ? Children(e).OfType<Image>().Select(i => File(i.Source)).FirstOrDefault() : null;
+                Line(depth, (NameOf(e) is string n ? "#" + n + " " : "") + "(tap)" + (picture != null ? " " + picture : "") + Background(e as VisualElement));
+                Spots.Add(new Spot { Name = NameOf(e), Element = e, Row = rowNow, List = listNow, Cell = cellNow, Text = picture ?? shown });
             }
             var inner = text.Length;
             foreach (var child in Children(e))
