@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms.Platform.Android: FormsAppCompatActivity, the platform that "shows"
 // the application's pages, the renderer base classes, ElementChangedEventArgs and ColorExtensions.
 // Nothing is drawn. After every change of the page tree the platform (on the UI loop) lays the
-// main page out on the screen, creates a renderer for each element in the shown tree whose type
+// shown pages out on the screen, creates a renderer for each element in the shown tree whose type
 // has one registered (disposing those whose element left it), sends Appearing/Disappearing to the
 // pages in view, and keeps the open alerts for the device to answer.
 using System;
@@ -300,25 +300,38 @@ namespace Xamarin.Forms.Platform.Android
             }
 
             Page main = _application.MainPage;
-            if (main != null)
-            {
-                var metrics = _context.Resources.DisplayMetrics;
-                var screen = new Rectangle(0, 0, metrics.WidthPixels / metrics.Density, metrics.HeightPixels / metrics.Density);
-                if (main.Bounds != screen)
-                {
-                    main.Layout(screen);
-                }
-                else
-                {
-                    main.ForceLayout();
-                }
-            }
-
             var shown = new List<VisualElement>();
             Collect(main, shown);
             foreach (Page modal in ModalStack)
             {
                 Collect(modal, shown);
+            }
+
+            // Once backed by the platform, every shown page takes the screen's size, less the action bar (56 units) a navigation page shows.
+            var metrics = _context.Resources.DisplayMetrics;
+            var screen = new Rectangle(0, 0, metrics.WidthPixels / metrics.Density, metrics.HeightPixels / metrics.Density);
+            foreach (Page page in shown.OfType<Page>())
+            {
+                if (page is NavigationPage navigation && navigation.CurrentPage != null)
+                {
+                    navigation.ContainerArea = NavigationPage.GetHasNavigationBar(navigation.CurrentPage) ? new Rectangle(0, 56, screen.Width, screen.Height - 56) : screen;
+                }
+                else if (page is FlyoutPage flyout)
+                {
+                    flyout.FlyoutBounds = flyout.DetailBounds = screen;
+                }
+            }
+
+            foreach (Page page in new[] { main }.Concat(ModalStack).Where(p => p != null))
+            {
+                if (page.Bounds != screen)
+                {
+                    page.Layout(screen);
+                }
+                else
+                {
+                    page.ForceLayout();
+                }
             }
 
             var created = new List<IVisualElementRenderer>();

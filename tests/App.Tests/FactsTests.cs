@@ -31,16 +31,16 @@ namespace App.Tests
                 app.Do("tap Delivery trucks");
                 app.Do("tap Tap to proceed");
                 app.Do("pick Last 24h = Last 48h");
-                var screen = app.WaitFor("Statistics (4)");
+                var screen = app.WaitFor("Statistics | ( 4 )");
 
                 Assert.Contains("== Facts for Delivery trucks ==", screen);
-                Assert.Contains($"Trips ({Count("trips", t => InRange(t["endUtcTimestamp"]))})", screen);
-                Assert.Contains($"Alerts ({Count("alerts", a => InRange(a["eventUtcTimestamp"]))}) | Last alert: {data["eventTypes"][(string)lastAlert["eventType_Id"]]}", screen);
-                Assert.Contains($"Exceptions ({Count("events", e => exceptionTypes.Contains((string)e["eventType_Id"]) && InRange(e["utcTimestamp"]))})", screen);
-                Assert.Contains($"Driving ({Count("lastKnownPositions", p => InRange(p["utcTimestamp"]))})", screen);
-                Assert.Contains($"Place entry exits ({Count("geofenceEntryExits", x => InRange(x["entryUtcTimestamp"]) || x["exitUtcTimestamp"] == null || InRange(x["exitUtcTimestamp"]))})", screen);
-                Assert.Contains($"Last known positions ({Count("lastKnownPositions", p => true)})", screen);
-                Assert.Contains($"Unread notifications ({Count("notifications", n => n["readUtcTimestamp"] == null)})", screen);
+                Assert.Contains($"Trips | ( {Count("trips", t => InRange(t["endUtcTimestamp"]))} )", screen);
+                Assert.Contains($"Alerts | ( {Count("alerts", a => InRange(a["eventUtcTimestamp"]))} ) | Last alert: {data["eventTypes"][(string)lastAlert["eventType_Id"]]}", screen);
+                Assert.Contains($"Exceptions | ( {Count("events", e => exceptionTypes.Contains((string)e["eventType_Id"]) && InRange(e["utcTimestamp"]))} )", screen);
+                Assert.Contains($"Driving | ( {Count("lastKnownPositions", p => InRange(p["utcTimestamp"]))} )", screen);
+                Assert.Contains($"Place entry exits | ( {Count("geofenceEntryExits", x => InRange(x["entryUtcTimestamp"]) || x["exitUtcTimestamp"] == null || InRange(x["exitUtcTimestamp"]))} )", screen);
+                Assert.Contains($"Last known positions | ( {Count("lastKnownPositions", p => true)} )", screen);
+                Assert.Contains($"Unread notifications | ( {Count("notifications", n => n["readUtcTimestamp"] == null)} )", screen);
             }
         }
 
@@ -80,20 +80,20 @@ namespace App.Tests
                     app.Do("tap Tap to change");
                     app.Do("tap All vehicles");
                     app.Do("tap Van 03");
-                    return app.WaitFor("Statistics (4)");
+                    return app.WaitFor("Statistics | ( 4 )");
                 }
             }
             var data = TestData.Fleet();
 
             var with = VehicleFacts(data);
             Assert.Contains("== Facts for Van 03 ==", with);
-            Assert.Contains("7. Statistics (4)", with);
-            Assert.Contains("8. Unit controller (1)", with);
+            Assert.Contains("7. Statistics | ( 4 )", with);
+            Assert.Contains("8. Unit controller | ( 1 )", with);
 
             data["users"][0]["userGroup"]["features"] = new JsonArray();
             var without = VehicleFacts(data);
             Assert.Contains("== Facts for Van 03 ==", without);
-            Assert.Contains("7. Statistics (4)", without);
+            Assert.Contains("7. Statistics | ( 4 )", without);
             Assert.DoesNotContain("Unit controller", without);
         }
 
