@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using App.Tests;
 using Xunit;
 
@@ -33,16 +34,7 @@ namespace Android.Tests
  ]
 }";
 
-        static AppHarness LoggedIn()
-        {
-            var app = new AppHarness(Data);
-            app.Start();
-            app.Do("type UserNameEntry = ann");
-            app.Do("type PasswordEntry = secret1");
-            app.Do("tap Log in");
-            app.WaitFor("Trips");
-            return app;
-        }
+        static AppHarness LoggedIn() => TestData.SignedIn(JsonNode.Parse(Data).AsObject(), "ann", "secret1");
 
         [Fact]
         public void TripMapPageGetsTheMapRendererWhichPutsThePlottedTripOnTheNativeMap()
