@@ -126,7 +126,11 @@ namespace MapControl.Models.Plotting
         public void RemoveObjectFromMap(IPlottableEntity theObject)
         {
             var entity = GetPlottableEntityByObject(theObject);
-            RemoveEntityFromMap(entity);
+            // An object held in no list gives null, and then nothing is removed.
+            if (entity != null)
+            {
+                RemoveEntityFromMap(entity);
+            }
         }
         
         public void RemoveEntityFromMap(PlottableEntityBase entity)
