@@ -135,6 +135,7 @@ namespace MapControl.Android
             if (e.OldElement != null)
             {
                 e.OldElement.PropertyChanged -= FormsMapPropertyChanged;
+                e.OldElement.PropertyChanging -= FormsMapPropertyChanging;
                 // Collection handlers on the old element are removed so a replaced map no longer
                 // drives this renderer.
                 UnregisterCollections((CustomMap)e.OldElement);
@@ -145,6 +146,8 @@ namespace MapControl.Android
                     NativeMap.SetOnCameraIdleListener(null);
                     NativeMap = null;
                 }
+                // The next map ready sets the map up again for the new element.
+                _mapReady = false;
             }
 
             if (e.NewElement != null)
@@ -156,6 +159,7 @@ namespace MapControl.Android
                 _formsMap = (CustomMap)e.NewElement;
                 _formsMap.DebugInternalMapObjects = DebugObjects;
                 _formsMap.PropertyChanged += FormsMapPropertyChanged;
+                _formsMap.PropertyChanging += FormsMapPropertyChanging;
                 Control.GetMapAsync(this);
             }
         }
@@ -163,7 +167,7 @@ namespace MapControl.Android
         protected override void OnMapReady(GoogleMap map)
         {
             // The map can report ready more than once; the cluster manager and listeners must be
-            // created only once, or events would be doubled.
+            // created only once per element, or events would be doubled.
             if (_mapReady)
             {
                 return;
@@ -1000,10 +1004,18 @@ namespace MapControl.Android
                 if (firstUpdate)
                 {
                     // Property changes call this with firstUpdate true, so a replaced Pins
-                    // collection gets its handler attached; the handler on the old collection is
-                    // not removed here.
+                    // collection gets its handler attached; FormsMapPropertyChanging has removed
+                    // the one on the old collection.
                     _formsMap.Pins.CollectionChanged += CustomPinsOnCollectionChanged;
                 }
+            }
+        }
+
+        private void FormsMapPropertyChanging(object sender, Xamarin.Forms.PropertyChangingEventArgs e)
+        {
+            if (e.PropertyName == "Pins" && _formsMap.Pins != null)
+            {
+                _formsMap.Pins.CollectionChanged -= CustomPinsOnCollectionChanged;
             }
         }
 

@@ -236,7 +236,7 @@ namespace MapControl.Android
                                         canvas.DrawBitmap(
                                                scaledIco,
                                                newBitmapWidth / 2f + bitmapMarker.Width / 2f + secondaryIconPadding + i * (secondaryIconSize + secondaryIconsVerticalPadding),
-                                               bitmapMarker.Height / 2f - secondaryIconSize / 2f, //vertical center
+                                               (Pin.ShowCircle ? bitmapMarker.Height / 2f : newBitmapHeight / 2f) - secondaryIconSize / 2f, //vertical center of the main icon
                                                null);
                                     }
                                 }
