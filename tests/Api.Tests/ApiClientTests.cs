@@ -126,6 +126,15 @@ namespace Api.Tests
 		}
 
 		[Fact]
+		public async Task APostedTextGoesUnderItsParameterName()
+		{
+			await Client.Login("anna", "s3cret");
+
+			var echoed = await Client.PostGetSingle<string, Newtonsoft.Json.Linq.JObject>("UserFeedbacks", "The map stays grey", "feedback");
+			Assert.Equal("The map stays grey", (string)echoed["feedback"]);
+		}
+
+		[Fact]
 		public async Task BadCredentialsAreRefused()
 		{
 			var error = await Assert.ThrowsAsync<Exception>(() => Client.Login("anna", "wrong"));

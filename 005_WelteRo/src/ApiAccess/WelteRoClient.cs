@@ -120,7 +120,7 @@ namespace WelteRo.ApiAccess
                 if (Helpers.ObjectIsList(param))
                     paramObj.Add(paramName, JArray.FromObject(param));
                 else
-                    paramObj.Add(paramName, JObject.FromObject(param));
+                    paramObj.Add(paramName, JToken.FromObject(param));
                 jsonString = paramObj.ToString();
             }
             else {

@@ -189,9 +189,8 @@ namespace WelteRo.GeometrySupport
 			pair.Geometry = tokenizer.GetStringValue().ToUpper();
 
 			string nextToken = GetNextEmptyOrOpener(tokenizer);
-			// This check is case-sensitive on the raw text, while the stored type is upper-cased,
-			// so "polygon (..." skips the second opener.
-			if (geometryWkt.StartsWith("POLYGON"))
+			// The upper-cased type is tested, so "polygon ((..." also has its second opener read.
+			if (pair.Geometry == "POLYGON")
 			{
 				nextToken = GetNextEmptyOrOpener(tokenizer);
 			}

@@ -21,6 +21,7 @@ namespace WelteRo.ApiAccess.Auth
 		private SemaphoreSlim semaphore;
 
 		private bool tokenRefreshTaskStopped;
+		private int tokenRefresherNumber;
 		private string lastTokenResponseJson;
 
 		/// <summary>
@@ -42,14 +43,31 @@ namespace WelteRo.ApiAccess.Auth
 			// Credentials are escaped so characters like '&' or '=' cannot break the form body.
 			var contentString = "grant_type=password&response_type=token&username=" + Uri.EscapeDataString(userName) + "&password=" + Uri.EscapeDataString(password) + "&client_id=" + Constants.CLIENT_ID;
 
-			await GetTokenByContentString(contentString);
+			// The token is written under the semaphore, so a refresh in progress cannot overwrite it.
+			await semaphore.WaitAsync();
+			try
+			{
+				await GetTokenByContentString(contentString);
+			}
+			finally
+			{
+				semaphore.Release();
+			}
 			RunTokenRefresherTask();
 		}
 
 		public async Task InitFromTokenResponseJson(string tokenResponseJson)
 		{
-			tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(tokenResponseJson);
-			await this.RefreshToken();
+			await semaphore.WaitAsync();
+			try
+			{
+				tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(tokenResponseJson);
+				await this.RefreshToken();
+			}
+			finally
+			{
+				semaphore.Release();
+			}
 			RunTokenRefresherTask();
 		}
 
@@ -109,11 +127,13 @@ namespace WelteRo.ApiAccess.Auth
 		{
 			System.Console.WriteLine("RunTokenRefresherTask()");
 			this.tokenRefreshTaskStopped = false;
+			// A loop started before this one ends at its next check, so only one loop runs.
+			var number = Interlocked.Increment(ref this.tokenRefresherNumber);
 			// Checks every ten seconds; a failure only stops the loop once the token has actually
 			// expired, so transient errors are retried.
 			return Task.Run(async () =>
 			   {
-				   while (!this.tokenRefreshTaskStopped)
+				   while (!this.tokenRefreshTaskStopped && number == this.tokenRefresherNumber)
 				   {
 					   await Task.Delay(10000);
 					   try
