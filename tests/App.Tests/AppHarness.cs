@@ -49,6 +49,9 @@ namespace App.Tests
             File.Move(temp, DataFile, true);
         }
 
+        /// <summary>Stops the API stand-in: the phone can no longer reach the server.</summary>
+        public void StopServer() => server.StopAsync().Wait();
+
         /// <summary>Starts the app as the phone does and returns its first screen once idle.</summary>
         public string Start()
         {

@@ -71,6 +71,47 @@ namespace App.Tests
         }
 
         [Fact]
+        public void PagingMovesOnWhenANewRowShiftsTheNextPage()
+        {
+            var data = TestData.Fleet();
+            var groups = data["vehicleGroups"].AsArray();
+            for (var i = 1; i <= 45; i++)
+                groups.Add(new JsonObject { ["id"] = $"0f000000-0000-4000-8000-{i:D12}", ["description"] = $"Depot group {i:D2}" });
+
+            using (var app = TestData.SignedIn(data))
+            {
+                Assert.Contains("20. Depot group 18", app.Do("tap Tap to change"));
+
+                // A group made meanwhile sorts first: the next page starts with one row already shown.
+                groups.Add(new JsonObject { ["id"] = "0f000000-0000-4000-8000-000000000000", ["description"] = "Depot group 00" });
+                app.SetData(data.ToJsonString());
+                Assert.Contains("39. Depot group 37", app.Do("scroll"));
+
+                var screen = app.Do("scroll");
+                Assert.Contains("40. Depot group 38", screen);
+                Assert.Contains("48. Vans and cars", screen);
+            }
+        }
+
+        [Fact]
+        public void VehicleSearchTextWithAnAmpersandFindsTheVehicle()
+        {
+            var data = TestData.Fleet();
+            data["vehicles"].AsArray().Single(v => (string)v["description"] == "Van 03")["description"] = "Tow & Haul 03";
+
+            using (var app = TestData.SignedIn(data))
+            {
+                app.Do("tap Tap to change");
+                app.Do("tap All vehicles");
+                var screen = app.Do("type Search vehicles = & Haul");
+
+                Assert.Contains("1. Tow & Haul 03", screen);
+                Assert.DoesNotContain("Truck 01", screen);
+                Assert.DoesNotContain("toast:", screen);
+            }
+        }
+
+        [Fact]
         public void VehicleFactsIncludeUnitControllerOnlyWithTheFeatures()
         {
             static string VehicleFacts(JsonObject data)

@@ -23,6 +23,19 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheMenuKeepsItsEntriesWhenTheServerCannotBeReached()
+        {
+            using (var app = TestData.SignedIn())
+            {
+                app.StopServer();
+
+                var menu = app.Do("menu");
+                Assert.DoesNotContain("app crashed", menu);
+                Assert.Contains("1. Vehicle facts\n  2. Statistics\n  3. Vehicles\n  4. Places\n  5. Main map\n  6. Log out", menu);
+            }
+        }
+
+        [Fact]
         public void AMissingOrWrongPasswordShowsTheErrorOnTheLoginPage()
         {
             using (var app = new AppHarness(TestData.Fleet().ToJsonString()))

@@ -66,8 +66,14 @@ namespace JaldeVia.Test.Logic
         public static async Task SaveSettings()
         {
             await writeSemaphore.WaitAsync();
-            await Application.Current.SavePropertiesAsync();
-            writeSemaphore.Release();
+            try
+            {
+                await Application.Current.SavePropertiesAsync();
+            }
+            finally
+            {
+                writeSemaphore.Release();
+            }
         }
 
         private static object ThreadSafeGetSetting(string name)

@@ -81,6 +81,7 @@ namespace JaldeVia.Test.Logic
             set
             {
                 SetField(ref _appBackgroundImage, value);
+                OnPropertyChanged(nameof(LoginBackgroundLogoImage));
             }
         }
 
@@ -298,12 +299,18 @@ namespace JaldeVia.Test.Logic
                 else
                 {
                     AppBackgroundColor = Color.FromHex(CustomizationSettings.DefaultAppBackgroundColor);
+                    // The default colour replaces the image of an earlier theme.
+                    if (!_isCustomBackgroundImage)
+                    {
+                        AppBackgroundImage = null;
+                    }
                 }
             }
 
             // These three values always come from the configuration, even when a custom theme is
             // loaded.
             _showLoginBackgroundImage = CustomizationSettings.ShowLoginBackgroundLogo;
+            OnPropertyChanged(nameof(LoginBackgroundLogoImage));
             BackgroundImageOpacity = CustomizationSettings.DefaultBackgroundImageOpacity;
 
             IsMenuBottomLogoVisible = CustomizationSettings.IsMenuBottomLogoVisible;

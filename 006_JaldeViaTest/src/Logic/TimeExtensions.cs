@@ -93,9 +93,10 @@ namespace JaldeVia.Test.Logic
 		public static DateTime ToZenmeFenUniversalDateTime(this DateTime localDateTime)
 		{
 			localDateTime = DateTime.SpecifyKind(localDateTime, DateTimeKind.Local);
-			// Looks up the offset for this instant, so a seasonal change in the offset is applied
-			// at the right moment.
-			int offsetMinutes = UserSettings.Instance.GetUtcOffset(localDateTime.ToUniversalTime());
+			// Looks up the offset for this instant (the user's time less the user's offset, not the
+			// device's), so a seasonal change in the offset is applied at the right moment.
+			var userTimeAsUtc = DateTime.SpecifyKind(localDateTime, DateTimeKind.Utc);
+			int offsetMinutes = UserSettings.Instance.GetUtcOffset(userTimeAsUtc.AddMinutes(-UserSettings.Instance.GetUtcOffset(userTimeAsUtc)));
 			return DateTime.SpecifyKind(localDateTime.Subtract(TimeSpan.FromMinutes(offsetMinutes)), DateTimeKind.Utc);
 		}
 	}

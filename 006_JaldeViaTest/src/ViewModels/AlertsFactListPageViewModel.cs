@@ -25,7 +25,7 @@ namespace JaldeVia.Test.ViewModels
         {
             // Single quotes are doubled so the search text stays inside the OData string literal;
             // for example O'Brien becomes O''Brien.
-            string searchText = string.IsNullOrWhiteSpace(SearchText) ? "" : SearchText.Replace("'", "''");
+            string searchText = string.IsNullOrWhiteSpace(SearchText) ? "" : Uri.EscapeDataString(SearchText.Replace("'", "''"));
             // Empty when there is no search text, leaving only a trailing space in the filter.
             string subQuery = string.IsNullOrWhiteSpace(SearchText) ? "" : $"and (contains(vehicle_Description, '{searchText}') or contains(eventType_Description, '{searchText}'))";
             string baseUrl = "Alerts?$format=json&$orderby=eventUtcTimestamp desc";

@@ -138,6 +138,7 @@ namespace JaldeVia.Test.ViewModels
             VehicleFinderPageViewModel.Instance.ClearData();
             PlaceGroupFinderPageViewModel.Instance.ClearData();
             PlaceFinderPageViewModel.Instance.ClearData();
+            FavoritesPageViewModel.Instance.ClearData();
         }
 
         private async Task GetUserSelf()

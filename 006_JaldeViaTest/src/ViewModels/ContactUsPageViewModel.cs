@@ -43,10 +43,22 @@ namespace JaldeVia.Test.ViewModels
         /// instance.
         /// </summary>
         public System.Windows.Input.ICommand OpenEmailApp =>
-            new Command(async () => await Email.ComposeAsync(new EmailMessage
+            new Command(async () =>
             {
-                To = new System.Collections.Generic.List<string> { this.ContactDetails.Email }
-            }));
+                try
+                {
+                    // A device without a mail app, or a failed compose, is reported through
+                    // SetError instead of leaving the command.
+                    await Email.ComposeAsync(new EmailMessage
+                    {
+                        To = new System.Collections.Generic.List<string> { this.ContactDetails.Email }
+                    });
+                }
+                catch (Exception ex)
+                {
+                    SetError($"{ERROR}:", ex);
+                }
+            });
 
         public System.Windows.Input.ICommand OpenPhoneDial =>
             new Command(() =>

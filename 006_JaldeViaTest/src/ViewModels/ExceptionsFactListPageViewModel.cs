@@ -35,7 +35,7 @@ namespace JaldeVia.Test.ViewModels
             // directly.
             string exceptionSearchTextFilter = string.IsNullOrWhiteSpace(SearchText)
                 ? ""
-                : $"and contains(vehicle_Description, '{SearchText.Replace("'", "''")}')";
+                : $"and contains(vehicle_Description, '{Uri.EscapeDataString(SearchText.Replace("'", "''"))}')";
 
             // Group mode needs a selected group and any other mode needs a selected vehicle; a
             // missing one throws rather than sending a query without the id.

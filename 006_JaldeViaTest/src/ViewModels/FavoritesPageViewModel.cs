@@ -54,8 +54,8 @@ namespace JaldeVia.Test.ViewModels
 
         private bool isInitialized;
         /// <summary>
-        /// Runs at most once per instance. The flag is set before the group check, so if there is
-        /// no default group on the first call, the list stays empty for good.
+        /// Runs once per signed-in user, when the default group is there; ClearData lets the next
+        /// user's group fill it again.
         /// </summary>
         private void Initialize()
         {
@@ -63,10 +63,10 @@ namespace JaldeVia.Test.ViewModels
             {
                 return;
             }
-            isInitialized = true;
 
             if(CommonInfoViewModel.Instance.DefaultVehiclesVehicleGroup is not null)
             {
+                isInitialized = true;
                 var defaultVehiclesId = CommonInfoViewModel.Instance.DefaultVehiclesVehicleGroup.Id;
 
                 // FilterDescription2 is only a display label. Resolution always uses the last-24h
@@ -81,6 +81,12 @@ namespace JaldeVia.Test.ViewModels
                 // Label reads as the Last text, then " 24", then the H text.
                 Favorites.Add(new Favorite { Fact = FactRepository.Instance.GetFactCopyById(Constants.VEHICLE_GROUP_FACT_STATISTICS), VehicleGroupId = defaultVehiclesId, FilterDescription1 = CommonInfoViewModel.Instance.DefaultVehiclesVehicleGroup.Description ?? "", FilterDescription2 = AppResources.Last + " 24" + AppResources.H });
             }
+        }
+
+        public void ClearData()
+        {
+            Favorites.Clear();
+            isInitialized = false;
         }
 
         public override Task RefreshData()

@@ -22,7 +22,7 @@ namespace JaldeVia.Test.ViewModels
 
             // Doubling single quotes keeps the search text inside the OData string literal;
             // "O'Neil" becomes 'O''Neil'.
-            string escapedSearchText = SearchText?.Replace("'", "''");
+            string escapedSearchText = SearchText == null ? null : Uri.EscapeDataString(SearchText.Replace("'", "''"));
             // Empty for blank search; otherwise it starts with "and" so it can be appended
             // straight after the other filter terms.
             string TextSearchFilter = string.IsNullOrWhiteSpace(SearchText) ? "" : $"and (contains(vehicle_Description, '{escapedSearchText}') or contains(message, '{escapedSearchText}'))";

@@ -19,7 +19,7 @@ namespace JaldeVia.Test.ViewModels
         protected override async Task<List<GeofenceEntryExit>> GetEntitiesAsync(int skip)
         {
             // Quotes are doubled so the search text cannot end the OData string literal early.
-            string escapedSearchText = SearchText?.Replace("'", "''");
+            string escapedSearchText = SearchText == null ? null : Uri.EscapeDataString(SearchText.Replace("'", "''"));
             // The surrounding parentheses make the text match apply as a whole, ANDed after the
             // date condition.
             string TextSearchFilter = string.IsNullOrWhiteSpace(SearchText) ? "" : $"and (contains(vehicle_Description, '{escapedSearchText}') or contains(place_Description, '{escapedSearchText}'))";

@@ -47,7 +47,7 @@ namespace JaldeVia.Test.ViewModels
 			// Quotes are doubled to escape them inside the OData string literal, and blank text
 			// adds no clause. It joins with " and " because $filter already holds the group
 			// condition.
-			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : " and contains(description, '" + SearchText.Replace("'", "''") + "')";
+			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : " and contains(description, '" + Uri.EscapeDataString(SearchText.Replace("'", "''")) + "')";
 
 			var availablePlaces = await WelteRoClient.Instance.GetList<Place>("Places?$format=json&$filter=placeGroups/any(x: x/id eq " + SelectedPlaceGroup.Id + ")" + searchString + "&$orderby=description&$skip=" + skip + "&$top=" + 20);
 			return availablePlaces;

@@ -30,7 +30,7 @@ namespace JaldeVia.Test.ViewModels
 		{
 			// Here the text search starts $filter itself, since no other filter exists. Quotes are
 			// doubled for the OData literal.
-			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : "&$filter=contains(description, '" + SearchText.Replace("'", "''") + "')";
+			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : "&$filter=contains(description, '" + Uri.EscapeDataString(SearchText.Replace("'", "''")) + "')";
 			// Ordering by description keeps $skip paging consistent across the twenty-item pages.
 			return await WelteRoClient.Instance.GetList<PlaceGroup>("PlaceGroups?$select=id,description,placeCount&$orderby=description" + searchString + "&$skip=" + skip + "&$top=" + 20);
 		}

@@ -75,11 +75,13 @@ namespace JaldeVia.Test.ViewModels
 
         public async Task RefreshData()
         {
-            // Overlapping refreshes are dropped while one is loading.
+            // Overlapping refreshes are dropped while one is loading, the wait for the map
+            // included.
             if (IsLoading)
             {
                 return;
             }
+            IsLoading = true;
 
             // Plotting needs a ready map; if it never becomes ready an error is shown and nothing
             // is loaded.
@@ -88,6 +90,7 @@ namespace JaldeVia.Test.ViewModels
             if (!result)
             {
                 SetError(AppResources.ErrorMessageMapNotReady);
+                IsLoading = false;
                 return;
             }
 

@@ -6,6 +6,7 @@ using JaldeVia.Test.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace JaldeVia.Test.ViewModels
@@ -30,6 +31,8 @@ namespace JaldeVia.Test.ViewModels
         }
 
         public Trip Trip { get; set; }
+
+        private readonly SemaphoreSlim saving = new SemaphoreSlim(1);
 
         public TripsFactLabelPageViewModel(Trip trip)
         {
@@ -63,10 +66,11 @@ namespace JaldeVia.Test.ViewModels
 
         /// <summary>
         /// This runs for any property change, not only Selected. Each change posts the complete set
-        /// of selected ids, so the last request to finish decides what is stored.
+        /// of selected ids; the posts go one at a time, so the last one stores the latest set.
         /// </summary>
         private async void Label_SelectedChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            await saving.WaitAsync();
             try
             {
                 StartLoading();   
@@ -87,6 +91,7 @@ namespace JaldeVia.Test.ViewModels
             finally
             {
                 EndLoading();
+                saving.Release();
             }
         }
 

@@ -30,7 +30,7 @@ namespace JaldeVia.Test.ViewModels
         {
             // A single quote is doubled to escape it inside an OData string literal, for example
             // O'Neil becomes O''Neil.
-            var escapedSearchText = SearchText?.Replace("'", "''");
+            var escapedSearchText = SearchText == null ? null : Uri.EscapeDataString(SearchText.Replace("'", "''"));
             // Whitespace-only search text adds no filter. Otherwise the text is matched against
             // any of three fields.
             var searchTextAddition = string.IsNullOrWhiteSpace(SearchText) ? "" : "&$filter=(" +

@@ -38,6 +38,7 @@ namespace JaldeVia.Test.ViewModels
 
         private volatile bool stop; //flag to stop thread
         private Task workerTask; //thread used to refresh data
+        private int workerNumber; //only the loop with the latest number runs on
 
         public Vehicle Vehicle
         {
@@ -137,7 +138,7 @@ namespace JaldeVia.Test.ViewModels
                 var vehicle = await WelteRoClient.Instance.GetSingle<Vehicle>($"Vehicles({vehicleId})?$expand=outputPorts($orderby=portNo),usageStatistics");
                 Vehicle = vehicle;
 
-                var styles = await WelteRoClient.Instance.GetList<OutputStyle>($"OutputStyles?orderby=order");
+                var styles = await WelteRoClient.Instance.GetList<OutputStyle>($"OutputStyles?$orderby=order");
                 // Only the off and normal styles are offered. If none remain, SelectedOutputStyle
                 // stays null and SetOutput does nothing.
                 OutputStyles = styles.Where(s => s.Signal == Constants.OUTPUT_SIGNAL_OFF || s.Signal == Constants.OUTPUT_SIGNAL_NORMAL).ToList();
@@ -167,8 +168,8 @@ namespace JaldeVia.Test.ViewModels
             if (stop)
             {
                 stop = false;
-                //start the thread that refreshes data
-                workerTask = RefreshInputOutputStatus();
+                //start the thread that refreshes data; a loop still ending after Stop then ends
+                workerTask = RefreshInputOutputStatus(++workerNumber);
             }
         }
 
@@ -201,9 +202,9 @@ namespace JaldeVia.Test.ViewModels
             }
         }
 
-        private async Task RefreshInputOutputStatus()
+        private async Task RefreshInputOutputStatus(int number)
         {
-            while (!stop)
+            while (!stop && number == workerNumber)
             {
                 try
                 {

@@ -34,8 +34,9 @@ namespace JaldeVia.Test.ViewModels
 			if (SelectedVehicleGroup == null)
 				throw new Exception("No vehicle group selected");
 
-			// Doubling single quotes keeps the search text inside the OData string literals.
-			var escapedSearchText = SearchText?.Replace("'", "''");
+			// Doubling single quotes keeps the search text inside the OData string literals; URI
+			// escaping keeps characters such as & and # inside the query string.
+			var escapedSearchText = SearchText == null ? null : Uri.EscapeDataString(SearchText.Replace("'", "''"));
 			// Parentheses keep the or-clauses under the group filter's "and"; a blank search adds
 			// nothing.
 			var searchFilter = string.IsNullOrWhiteSpace(SearchText) ? "" : $"and (contains(description, '{escapedSearchText}') or contains(unit_Description, '{escapedSearchText}') or contains(registration, '{escapedSearchText}'))";

@@ -20,6 +20,7 @@ namespace JaldeVia.Test.ViewModels
         private FlowObservableCollection<TEntity> entities;
         protected const int PAGE_SIZE = 20;
         private bool shouldStop;
+        private int receivedCount;
         private ICommand loadingCommand;
         private int totalRecordsForFlow;
         private bool isLoadingInfinite;
@@ -65,10 +66,16 @@ namespace JaldeVia.Test.ViewModels
             StartLoading();
             try
             {
-                // Page number comes from the rows held, e.g. 40 rows gives page 2 and skip 40;
-                // rows removed as duplicates make this figure smaller.
-                var page = Entities.Count / PAGE_SIZE;
+                // Page number comes from the rows received since the list was empty, e.g. 40 rows
+                // gives page 2 and skip 40; rows removed as duplicates still count, so paging
+                // moves on past them.
+                if (Entities.Count == 0)
+                {
+                    receivedCount = 0;
+                }
+                var page = receivedCount / PAGE_SIZE;
                 var entities = await GetEntitiesByPageAsync(page);
+                receivedCount += entities?.Count ?? 0;
 
                 await Task.Delay(10);
                 if (entities == null || entities.Count == 0)
@@ -156,6 +163,12 @@ namespace JaldeVia.Test.ViewModels
         /// </summary>
         public override async Task RefreshData()
         {
+            // A page still loading is waited for first, so it cannot add its rows to the cleared
+            // list.
+            while (IsLoading)
+            {
+                await Task.Delay(10);
+            }
             Entities.Clear();
             shouldStop = false;
             TotalRecordsForFlow = int.MaxValue;

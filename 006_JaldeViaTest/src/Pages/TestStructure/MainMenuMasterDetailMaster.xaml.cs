@@ -79,9 +79,6 @@ namespace JaldeVia.Test.Pages.TestStructure
 
             public async Task SetMenuItemsAsync()
             {
-                // Clearing first keeps repeated appearances from stacking duplicate entries.
-                MenuItems.Clear();
-
                 // Items are built in a local list and copied in at the end, so the bound
                 // collection never shows a half-built menu while the server call is pending.
                 var menuItems = new List<MainMenuMasterDetailMenuItem>
@@ -93,11 +90,22 @@ namespace JaldeVia.Test.Pages.TestStructure
                     new MainMenuMasterDetailMenuItem { Id = 4, Title = AppResources.MainMap, TargetType = typeof(MainMapPage) },
                 };
 
-                // Custom items go before log out, keeping log out as the last entry.
-                await AddCustomMenuItems(menuItems);
+                // Custom items go before log out, keeping log out as the last entry. Without them
+                // (no network, a failed call) the menu keeps its other entries.
+                try
+                {
+                    await AddCustomMenuItems(menuItems);
+                }
+                catch (Exception ex)
+                {
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                }
 
                 menuItems.Add(new MainMenuMasterDetailMenuItem { Id = 7, Title = AppResources.LogOut, TargetType = typeof(LogoutPage) });
 
+                // Clearing after the server call, just before the copy, keeps repeated or
+                // overlapping appearances from stacking duplicate entries.
+                MenuItems.Clear();
                 foreach (var menuItem in menuItems)
                 {
                     MenuItems.Add(menuItem);
@@ -106,8 +114,8 @@ namespace JaldeVia.Test.Pages.TestStructure
 
             private async Task AddCustomMenuItems(List<MainMenuMasterDetailMenuItem> menuItems)
             {
-                // Waits on a server call; a failure here propagates out of SetMenuItemsAsync and,
-                // via the async void OnAppearing, is not caught on this page.
+                // Waits on a server call; a failure here propagates to SetMenuItemsAsync, which
+                // leaves the help entry out.
                 List<UserMenuItem> customMenuItems = await WelteRoClient.Instance.GetList<UserMenuItem>("Users/_.getCustomMenuItems");
 
                 var knownMenuItems = new[] { "mi-ex-contact-us", "mi-ex-privacy", "mi-ex-tnc", "mi-ex-app-about", "mi-ex-app-faq", "mi-ex-app-failure", "mi-ex-app-suggest" };

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using JaldeVia.Test.Logic;
 using JaldeVia.Test.Models;
@@ -268,16 +269,16 @@ namespace JaldeVia.Test.Views.Map
                 {
                     if (Device.RuntimePlatform == Device.iOS)
                     {
-                        // Spaces in the label become "+" for the query string. Coordinates are
-                        // written with six decimals, about 0.1 m, and z=18 sets a street-level
-                        // zoom.
-                        url = string.Format("http://{0}/?ll={1:0.000000},{2:0.000000}&z=18&q={3}", "maps.apple.com", coordinate.Latitude,coordinate.Longitude, mapViewModel.SelectedDescription.Replace(" ", "+"));
+                        // The label is escaped for the query string. Coordinates are written with
+                        // six decimals and a decimal point, about 0.1 m, and z=18 sets a
+                        // street-level zoom.
+                        url = string.Format(CultureInfo.InvariantCulture, "http://{0}/?ll={1:0.000000},{2:0.000000}&z=18&q={3}", "maps.apple.com", coordinate.Latitude,coordinate.Longitude, Uri.EscapeDataString(mapViewModel.SelectedDescription));
                     }
                     else if (Device.RuntimePlatform == Device.Android)
                     {
                         // The geo URI centres on the point and drops a labelled pin at the same
                         // coordinates.
-                        url = "geo:" + string.Format("{0:0.000000},{1:0.000000}?q={2:0.000000},{3:0.000000}" + "(" + "{4}" + ")", coordinate.Latitude, coordinate.Longitude, coordinate.Latitude, coordinate.Longitude, mapViewModel.SelectedDescription);
+                        url = "geo:" + string.Format(CultureInfo.InvariantCulture, "{0:0.000000},{1:0.000000}?q={2:0.000000},{3:0.000000}" + "(" + "{4}" + ")", coordinate.Latitude, coordinate.Longitude, coordinate.Latitude, coordinate.Longitude, Uri.EscapeDataString(mapViewModel.SelectedDescription));
                     }
                 }
 

@@ -74,7 +74,7 @@ namespace JaldeVia.Test.Views.Map
              }
              else
              {
-                 availableWidth = Application.Current.MainPage.Width / 2;
+                 availableWidth = Application.Current.MainPage.Width / 3;
              }
              var measurement = Measure( availableWidth, HeightRequest );
              WidthRequest = Math.Min( Math.Max( availableWidth, measurement.Request.Width ), Application.Current.MainPage.Width );
