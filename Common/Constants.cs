@@ -68,11 +68,11 @@ namespace Common
             public static Guid PLACE_FACT_PLOT = new Guid("DFA63A3C-0C26-435E-8A79-1D8576E25E8C");
         
             // MyDrive EntityAreaIds
-            public static Guid ENTITIY_TRIP = new Guid("A4C50206-47D1-4C4F-973C-BC9761077E47");
-            public static Guid ENTITIY_VEHICLE = new Guid("D993A735-30BA-450E-89AA-0266060B5B04");
-            public static Guid ENTITIY_ALERT = new Guid("CB1F4BE1-0684-4B3D-85B3-D108BB81B64E");
-            public static Guid ENTITIY_EXCEPTION = new Guid("1B90DED2-5AFB-4991-A569-89C8E8F59E08");
-            public static Guid ENTITIY_PLACE = new Guid("09267333-9693-4B9B-B589-9CED13F04531");
+            public static Guid ENTITY_TRIP = new Guid("A4C50206-47D1-4C4F-973C-BC9761077E47");
+            public static Guid ENTITY_VEHICLE = new Guid("D993A735-30BA-450E-89AA-0266060B5B04");
+            public static Guid ENTITY_ALERT = new Guid("CB1F4BE1-0684-4B3D-85B3-D108BB81B64E");
+            public static Guid ENTITY_EXCEPTION = new Guid("1B90DED2-5AFB-4991-A569-89C8E8F59E08");
+            public static Guid ENTITY_PLACE = new Guid("09267333-9693-4B9B-B589-9CED13F04531");
             
             // FACT Mode Types
             public static Guid FACT_MODE_SINGLE_VEHICLE = new Guid("DCA7AC40-A129-464A-8AFA-C4D79230E459");

@@ -178,19 +178,19 @@ namespace JaldeVia.Test.ViewModels
                 EntityPickerItems.Clear();
 
                 // add Trip
-                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITIY_TRIP });
+                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITY_TRIP });
 
                 // add Vehicle
-                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITIY_VEHICLE });
+                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITY_VEHICLE });
 
                 // add Exceptions
-                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITIY_EXCEPTION });
+                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITY_EXCEPTION });
 
                 // add Alerts
-                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITIY_ALERT });
+                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITY_ALERT });
 
                 // add Places
-                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITIY_PLACE });
+                EntityPickerItems.Add(new MainMapListPageEntityPickerItem() { Description = "", EntityId = Constants.ENTITY_PLACE });
 
                 // get the collections with the actual values
                 UpdateValues();
@@ -220,11 +220,11 @@ namespace JaldeVia.Test.ViewModels
         void UpdatePickerValues()
         {
             // Update Picker Values
-            SetPickerItemValue(Constants.ENTITIY_TRIP, JaldeVia.Test.Resources.AppResources.Trips, Trips.Count);
-            SetPickerItemValue(Constants.ENTITIY_VEHICLE, JaldeVia.Test.Resources.AppResources.Vehicles, Vehicles.Count);
-            SetPickerItemValue(Constants.ENTITIY_EXCEPTION, JaldeVia.Test.Resources.AppResources.Exceptions, Exceptions.Count);
-            SetPickerItemValue(Constants.ENTITIY_ALERT, JaldeVia.Test.Resources.AppResources.Alerts, Alerts.Count);
-            SetPickerItemValue(Constants.ENTITIY_PLACE, JaldeVia.Test.Resources.AppResources.Places, Places.Count);
+            SetPickerItemValue(Constants.ENTITY_TRIP, JaldeVia.Test.Resources.AppResources.Trips, Trips.Count);
+            SetPickerItemValue(Constants.ENTITY_VEHICLE, JaldeVia.Test.Resources.AppResources.Vehicles, Vehicles.Count);
+            SetPickerItemValue(Constants.ENTITY_EXCEPTION, JaldeVia.Test.Resources.AppResources.Exceptions, Exceptions.Count);
+            SetPickerItemValue(Constants.ENTITY_ALERT, JaldeVia.Test.Resources.AppResources.Alerts, Alerts.Count);
+            SetPickerItemValue(Constants.ENTITY_PLACE, JaldeVia.Test.Resources.AppResources.Places, Places.Count);
 
             // this is needed to force the Picker to refresh
             var tempItem = SelectedEntityPickerItem;

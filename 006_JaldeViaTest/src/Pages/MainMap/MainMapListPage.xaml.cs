@@ -77,23 +77,23 @@ namespace JaldeVia.Test.Pages.MainMap
                 // Leave selection mode when changing tabs (list type)
                 viewModel.IsSelectionModeEnabled = false;
 
-                if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITIY_TRIP)
+                if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITY_TRIP)
                 {
                     NestedListContentView.Content = new MainMapListPageTripsView(viewModel);
                 }
-                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITIY_VEHICLE)
+                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITY_VEHICLE)
                 {
                     NestedListContentView.Content = new MainMapListPageVehiclesView(viewModel);
                 }
-                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITIY_EXCEPTION)
+                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITY_EXCEPTION)
                 {
                     NestedListContentView.Content = new MainMapListPageExceptionsView(viewModel);
                 }
-                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITIY_PLACE)
+                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITY_PLACE)
                 {
                     NestedListContentView.Content = new MainMapListPagePlacesView(viewModel);
                 }
-                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITIY_ALERT)
+                else if (viewModel.SelectedEntityPickerItem.EntityId == Common.Constants.ENTITY_ALERT)
                 {
                     NestedListContentView.Content = new MainMapListPageAlertsView(viewModel);
                 }
