@@ -39,13 +39,13 @@ namespace MapControl.Logic.Maps
         /// <summary>
         /// Read-only from bindings; only SetRenderer (via the private key) assigns it.
         /// </summary>
-        private static readonly BindablePropertyKey MapFunctionsPropertyKey = BindableProperty.CreateReadOnly("MapFunctions", typeof(IRendererFunctions),
+        private static readonly BindablePropertyKey RendererFunctionsPropertyKey = BindableProperty.CreateReadOnly(nameof(RendererFunctions), typeof(IRendererFunctions),
                                                                     typeof(CustomMap), null);
-        public static readonly BindableProperty MapFunctionsProperty = MapFunctionsPropertyKey.BindableProperty;
-        public IRendererFunctions MapFunctions
+        public static readonly BindableProperty RendererFunctionsProperty = RendererFunctionsPropertyKey.BindableProperty;
+        public IRendererFunctions RendererFunctions
         {
-            get { return (IRendererFunctions)GetValue(MapFunctionsProperty); }
-            set { SetValue(MapFunctionsPropertyKey, value); }
+            get { return (IRendererFunctions)GetValue(RendererFunctionsProperty); }
+            set { SetValue(RendererFunctionsPropertyKey, value); }
         }
 
         public ObservableRangeCollection<CustomPolyline> Lines { get; set; }
@@ -116,7 +116,7 @@ namespace MapControl.Logic.Maps
 
         void IMapFunctions.SetRenderer(IRendererFunctions renderer)
         {
-            MapFunctions = renderer;
+            RendererFunctions = renderer;
         }
 
         public void RaiseOnMapReady()

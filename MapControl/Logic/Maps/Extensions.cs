@@ -21,16 +21,14 @@ namespace MapControl.Logic.Maps
         public static bool Contains(this MapSpan mapSpan, Position position)
         {
             var center = mapSpan.Center;
-            // Named top-left but holds the minimum latitude; the comparison only needs min and
-            // max.
-            var topLeftPosition = new Position(center.Latitude - mapSpan.LatitudeDegrees / 2,
-                                               center.Longitude - mapSpan.LongitudeDegrees / 2);
-            var bottomRightPosition = new Position(center.Latitude + mapSpan.LatitudeDegrees / 2,
-                                                   center.Longitude + mapSpan.LongitudeDegrees / 2);
-            return position.Latitude >= topLeftPosition.Latitude &&
-                   position.Latitude <= bottomRightPosition.Latitude &&
-                   position.Longitude >= topLeftPosition.Longitude &&
-                   position.Longitude <= bottomRightPosition.Longitude;
+            var southWestPosition = new Position(center.Latitude - mapSpan.LatitudeDegrees / 2,
+                                                 center.Longitude - mapSpan.LongitudeDegrees / 2);
+            var northEastPosition = new Position(center.Latitude + mapSpan.LatitudeDegrees / 2,
+                                                 center.Longitude + mapSpan.LongitudeDegrees / 2);
+            return position.Latitude >= southWestPosition.Latitude &&
+                   position.Latitude <= northEastPosition.Latitude &&
+                   position.Longitude >= southWestPosition.Longitude &&
+                   position.Longitude <= northEastPosition.Longitude;
         }
 
         public static double ToRadians(this double degrees)

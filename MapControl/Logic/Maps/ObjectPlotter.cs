@@ -189,7 +189,7 @@ namespace MapControl.Logic.Maps
                 if (await this.AwaitMapReady())
                 {
                     // Fits with the same arguments as FitToBounds.
-                    this.Map.MapFunctions.FitMapRegionToPositions(new List<Position>()
+                    this.Map.RendererFunctions.FitMapRegionToPositions(new List<Position>()
                         {
                             _topLeft,
                             _bottomRight
@@ -205,7 +205,7 @@ namespace MapControl.Logic.Maps
         public void FitToBounds(List<Position> bounds)
         {
             // Needs Map to be set. Before InitMap, Map is null and this throws.
-            this.Map.MapFunctions.FitMapRegionToPositions(bounds, false, 100);
+            this.Map.RendererFunctions.FitMapRegionToPositions(bounds, false, 100);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace MapControl.Logic.Maps
         /// <param name="longitude"></param>
         public void CenterToLatLon(double latitude, double longitude)
         {
-            this.Map.MapFunctions.CenterMapRegionToPositions(new[] { new Position(latitude, longitude) }, false);
+            this.Map.RendererFunctions.CenterMapRegionToPositions(new[] { new Position(latitude, longitude) }, false);
         }
 
         public void CenterToLatLon(decimal latitude, decimal longitude)
@@ -226,12 +226,12 @@ namespace MapControl.Logic.Maps
 
         public void CenterToBounds(List<Position> bounds)
         {
-            this.Map.MapFunctions.CenterMapRegionToPositions(bounds, false);
+            this.Map.RendererFunctions.CenterMapRegionToPositions(bounds, false);
         }
 
         public void HideCallout()
         {
-            this.Map.MapFunctions.HideCallout();
+            this.Map.RendererFunctions.HideCallout();
         }
 
         #endregion Map Control-properties
@@ -304,7 +304,7 @@ namespace MapControl.Logic.Maps
 
         public bool GetIsCalloutShown(Guid entityVehicleId)
         {
-            return this.Map.MapFunctions.GetIsCalloutShown(entityVehicleId);
+            return this.Map.RendererFunctions.GetIsCalloutShown(entityVehicleId);
         }
 
         #endregion Plottable Entities
@@ -329,9 +329,9 @@ namespace MapControl.Logic.Maps
 
         #endregion Focus plotted entity
 
-        public PlottableEntityBase GetPlottableEntityByObject(IPlottableEntity entitiy)
+        public PlottableEntityBase GetPlottableEntityByObject(IPlottableEntity theObject)
         {
-            return PlottableEntities.GetPlottableEntityByObject(entitiy);
+            return PlottableEntities.GetPlottableEntityByObject(theObject);
         }
     }
 }

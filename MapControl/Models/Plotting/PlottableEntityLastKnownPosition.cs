@@ -77,28 +77,27 @@ namespace MapControl.Models.Plotting
 
             customPin.RelatedObject = Entity;
             customPin.RelatedObjectId = thisPosition.Vehicle_Id;
-            var changedCustomPin = customPin;
 
             // A missing Vehicle is shown as ignition off.
-            changedCustomPin.BottomIcons.Add(thisPosition.Vehicle != null && thisPosition.Vehicle.IgnitionOn ? IconType.IgnitionOn : IconType.IgnitionOff);
+            customPin.BottomIcons.Add(thisPosition.Vehicle != null && thisPosition.Vehicle.IgnitionOn ? IconType.IgnitionOn : IconType.IgnitionOff);
             // Age in minutes against the current UTC time, so UtcTimestamp is assumed to be UTC.
-            var timeSpan = (DateTime.UtcNow - thisPosition.UtcTimestamp).TotalMinutes;
+            var ageInMinutes = (DateTime.UtcNow - thisPosition.UtcTimestamp).TotalMinutes;
             // The two age bands do not overlap: 15 to under 720 minutes (12 hours) adds the
             // 15-minute icon, 720 or more adds only the 12-hour icon; under 15 minutes adds
             // neither.
-            if (timeSpan >= 15 && timeSpan < 720)
+            if (ageInMinutes >= 15 && ageInMinutes < 720)
             {
-                changedCustomPin.BottomIcons.Add(IconType.PositionOld15Min);
+                customPin.BottomIcons.Add(IconType.PositionOld15Min);
             }
-            if (timeSpan >= 720)
+            if (ageInMinutes >= 720)
             {
-                changedCustomPin.BottomIcons.Add(IconType.PositionOld12H);
+                customPin.BottomIcons.Add(IconType.PositionOld12H);
             }
             if (thisPosition.IsException())
             {
-                changedCustomPin.BottomIcons.Add(IconType.Exception);
+                customPin.BottomIcons.Add(IconType.Exception);
             }
-            MapObjects.Pins.Add(changedCustomPin);
+            MapObjects.Pins.Add(customPin);
         }
 
         /// <summary>

@@ -63,8 +63,7 @@ namespace MapControl.Models.Plotting
 
         public List<Position> GetBounds()
         {
-            var bounds = Entities.SelectMany(a => a.GetAllBounds());
-            return bounds.ToList();
+            return Entities.SelectMany(a => a.GetAllBounds()).ToList();
         }
         
         /// <summary>
@@ -98,8 +97,7 @@ namespace MapControl.Models.Plotting
                     continue;
                 }
                 entityBase.Plot(true);
-                var entityMapObjects = entityBase.GetConsolidatedMapObjects();
-                consolidatedMapObjects.AddRangeFromOther(entityMapObjects);
+                consolidatedMapObjects.AddRangeFromOther(entityBase.GetConsolidatedMapObjects());
             }
             return consolidatedMapObjects;
             
@@ -169,8 +167,8 @@ namespace MapControl.Models.Plotting
             {
                 // The lookup goes through the plotter rather than this list, so a match may live
                 // in any list the plotter knows.
-                var sameTypeEntity = ObjectPlotter.GetPlottableEntityByObject(otherListEntity.Entity);
-                if (sameTypeEntity == null)
+                var existingEntity = ObjectPlotter.GetPlottableEntityByObject(otherListEntity.Entity);
+                if (existingEntity == null)
                 {
                     var newEntity = ObjectPlotter.CreatePlottableEntity(otherListEntity.Entity, root);
                     newEntity.CopyPropertiesFromOther(otherListEntity);
@@ -178,7 +176,7 @@ namespace MapControl.Models.Plotting
                 }
                 else
                 {
-                    sameTypeEntity.CopyListsFromOther(otherListEntity, sameTypeEntity);
+                    existingEntity.CopyListsFromOther(otherListEntity, existingEntity);
                 }
             }
         }
@@ -195,8 +193,8 @@ namespace MapControl.Models.Plotting
             }
             foreach (var otherListEntity in otherList.Entities)
             {
-                var sameTypeEntity = ObjectPlotter.GetPlottableEntityByObject(otherListEntity.Entity);
-                if (sameTypeEntity == null)
+                var existingEntity = ObjectPlotter.GetPlottableEntityByObject(otherListEntity.Entity);
+                if (existingEntity == null)
                 {
                     var newEntity = ObjectPlotter.CreatePlottableEntity(otherListEntity.Entity, null);
                     newEntity.CopyPropertiesFromOther(otherListEntity);
@@ -206,9 +204,9 @@ namespace MapControl.Models.Plotting
                     }
                     
                 }
-                else if(sameTypeEntity.ShouldNestedElementsBePartOfFlatCopy)
+                else if(existingEntity.ShouldNestedElementsBePartOfFlatCopy)
                 {
-                    sameTypeEntity.FlatCopyListsFromOther(otherListEntity);
+                    existingEntity.FlatCopyListsFromOther(otherListEntity);
                 }
             }
 
@@ -218,8 +216,7 @@ namespace MapControl.Models.Plotting
         {
             // Entities of another type yield null entries rather than being filtered out, so the
             // result always has one item per entity.
-            var results = Entities.Select(e => e.Entity as TEntity).ToList();
-            return results;
+            return Entities.Select(e => e.Entity as TEntity).ToList();
         }
 
         /// <summary>
@@ -228,8 +225,7 @@ namespace MapControl.Models.Plotting
         /// </summary>
         public void BatchPlot()
         {
-            var consolidatedObject = GetConsolidatedMapObjects();
-            ObjectPlotter.PlotMapObjectsOnMap(consolidatedObject);
+            ObjectPlotter.PlotMapObjectsOnMap(GetConsolidatedMapObjects());
         }
     }
 }

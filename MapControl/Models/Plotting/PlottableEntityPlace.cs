@@ -20,16 +20,16 @@ namespace MapControl.Models.Plotting
 
         public override List<Position> GetEntityBounds()
         {
-            var places = new List<Position>();
+            var bounds = new List<Position>();
             if (Entity != null)
             {
                 // The bounds are the top-left and bottom-right corners of the place's bounding
                 // box. Fitting the map needs only these two points.
-                places.Add(new Position((double)Place.TopLatitude, (double)Place.LeftLongitude));
-                places.Add(new Position((double)Place.BottomLatitude, (double)Place.RightLongitude));
+                bounds.Add(new Position((double)Place.TopLatitude, (double)Place.LeftLongitude));
+                bounds.Add(new Position((double)Place.BottomLatitude, (double)Place.RightLongitude));
             }
 
-            return places;
+            return bounds;
         }
 
         public override (DateTime, Guid) GetParametersForTripSelection()
@@ -101,12 +101,12 @@ namespace MapControl.Models.Plotting
             {
                 Center = position,
                 Radius = radius,
-                StrokeColor = new Color(argb[2] / (double) 255,
-                    argb[1] / (double) 255,
-                    argb[0] / (double) 255),
-                Color = new Color(argb[2] / (double) 255,
-                    argb[1] / (double) 255,
-                    argb[0] / (double) 255,
+                StrokeColor = new Color(argb[2] / 255.0,
+                    argb[1] / 255.0,
+                    argb[0] / 255.0),
+                Color = new Color(argb[2] / 255.0,
+                    argb[1] / 255.0,
+                    argb[0] / 255.0,
                     0.4), //alpha: 40% -> light opacity,
                 StrokeWidth = Constants.PlaceStrokeWidth
             };
@@ -122,12 +122,12 @@ namespace MapControl.Models.Plotting
                 var argb = ParseZenmeFenColor(Place.Color);
                 var polygon = new CustomPolygon
                 {
-                    StrokeColor = new Color(argb[2] / (double) 255,
-                        argb[1] / (double) 255,
-                        argb[0] / (double) 255),
-                    Color = new Color(argb[2] / (double) 255,
-                        argb[1] / (double) 255,
-                        argb[0] / (double) 255,
+                    StrokeColor = new Color(argb[2] / 255.0,
+                        argb[1] / 255.0,
+                        argb[0] / 255.0),
+                    Color = new Color(argb[2] / 255.0,
+                        argb[1] / 255.0,
+                        argb[0] / 255.0,
                         0.4), //alpha: 40% -> light opacity,
                     StrokeWidth = Constants.PlaceStrokeWidth,
                     Coordinates = points.Select(p => new Position((double) p.Latitude, (double) p.Longitude))
@@ -173,19 +173,19 @@ namespace MapControl.Models.Plotting
 
                 foreach (var currentPoint in Place.GeometryPointPair.Points)
                 {
-                    var position1 = new Position((double) currentPoint.Latitude, (double) currentPoint.Longitude);
+                    var currentPosition = new Position((double) currentPoint.Latitude, (double) currentPoint.Longitude);
                     // Half the scaled buffer is used as the side offset for the segment rectangle.
                     // The circles get the same value times 1000. For example, a Buffer of 0.2
                     // gives a radius of 10 for the side offsets and a circle radius of 10000.
                     var radius = ((Place.GeometryPointPair.Buffer == 0 ? 0.00000001 : Place.GeometryPointPair.Buffer) *
                                   100) / 2;
-                    circles.Add(GetCircle(position1, radius * 1000, color));
+                    circles.Add(GetCircle(currentPosition, radius * 1000, color));
 
                     if (previousPoint != new Position())
                     {
                         // The rectangle corners sit perpendicular to the segment, at plus and
                         // minus 90 degrees from its bearing, on each end.
-                        var bearing = GeographyHelper.CalculateBearing(previousPoint, position1);
+                        var bearing = GeographyHelper.CalculateBearing(previousPoint, currentPosition);
                         var bearing1 = bearing - 90;
                         var bearing2 = bearing + 90;
                         var linePoint1 = GeographyHelper.CalculateDestinationPositionWithInitialBearing(previousPoint,
@@ -196,22 +196,22 @@ namespace MapControl.Models.Plotting
                         // The bearing is measured again from the far end, so the far corners are
                         // offset perpendicular to the reverse direction. linePoint1..4 then go
                         // around the rectangle in order instead of crossing it.
-                        var bearingReversed = GeographyHelper.CalculateBearing(position1, previousPoint);
+                        var bearingReversed = GeographyHelper.CalculateBearing(currentPosition, previousPoint);
                         bearing1 = bearingReversed - 90;
                         bearing2 = bearingReversed + 90;
-                        var linePoint3 = GeographyHelper.CalculateDestinationPositionWithInitialBearing(position1,
+                        var linePoint3 = GeographyHelper.CalculateDestinationPositionWithInitialBearing(currentPosition,
                             radius, bearing1);
-                        var linePoint4 = GeographyHelper.CalculateDestinationPositionWithInitialBearing(position1,
+                        var linePoint4 = GeographyHelper.CalculateDestinationPositionWithInitialBearing(currentPosition,
                             radius, bearing2);
 
                         var polygon = new CustomPolygon
                         {
-                            StrokeColor = new Color(color[2] / (double) 255,
-                                color[1] / (double) 255,
-                                color[0] / (double) 255),
-                            Color = new Color(color[2] / (double) 255,
-                                color[1] / (double) 255,
-                                color[0] / (double) 255,
+                            StrokeColor = new Color(color[2] / 255.0,
+                                color[1] / 255.0,
+                                color[0] / 255.0),
+                            Color = new Color(color[2] / 255.0,
+                                color[1] / 255.0,
+                                color[0] / 255.0,
                                 0.4), //alpha: 40% -> light opacity,
                             StrokeWidth = Constants.PlaceStrokeWidth,
                             Coordinates = new List<Position>
@@ -225,12 +225,12 @@ namespace MapControl.Models.Plotting
                         polygons.Add(polygon);
                     }
 
-                    previousPoint = position1;
+                    previousPoint = currentPosition;
                 }
 
                 // The label goes on the middle segment. With n segments the index is floor(n/2);
                 // for example, 4 segments use index 2 and 1 segment uses index 0.
-                var selectedPolygon = polygons[(int) Math.Floor(polygons.Count / (float) 2)];
+                var selectedPolygon = polygons[polygons.Count / 2];
                 // The corner average approximates the segment's center. It is a plain arithmetic
                 // mean of the coordinates, with no correction for longitude wrap-around.
                 var latitude = (selectedPolygon.Coordinates[0].Latitude +
@@ -274,7 +274,7 @@ namespace MapControl.Models.Plotting
             // four zero bytes.
             var shifted = color - 4278190079L;
             return BitConverter.GetBytes(unchecked((int) (shifted.HasValue
-                ? MapControl.Logic.Maps.Extensions.ZeroFillRightShift(shifted.Value, 0)
+                ? shifted.Value.ZeroFillRightShift(0)
                 : 0L)));
         }
 
