@@ -61,7 +61,7 @@ namespace MapControl.Android
                 return;
             }
 
-            customMarker.InitializeMarkerOptionsAsync(p1);
+            customMarker.InitializeMarkerOptions(p1);
         }
 
         protected override void OnClusterItemRendered(Java.Lang.Object p0, Marker p1)

@@ -142,7 +142,7 @@ namespace MapControl.Android
 
                 if (NativeMap != null)
                 {
-                    NativeMap.CameraIdle -= OnCameraMove;
+                    NativeMap.CameraIdle -= OnCameraIdle;
                     NativeMap.SetOnCameraIdleListener(null);
                     NativeMap = null;
                 }
@@ -211,7 +211,7 @@ namespace MapControl.Android
             NativeMap.SetOnInfoWindowCloseListener(this);
             // CameraIdle rather than continuous camera moves drives the update, so the region,
             // zoom and visible pins are recomputed once the map stops moving.
-            NativeMap.CameraIdle += OnCameraMove; // Implementation of CustomMap.MapRegion dependent
+            NativeMap.CameraIdle += OnCameraIdle; // Implementation of CustomMap.MapRegion dependent
             // The 100 px top padding is kept here and restored when a popup closes;
             // GetInfoContents raises the bottom padding while a popup is open.
             NativeMap.SetPadding(0, 100, 0, 0);
@@ -248,7 +248,7 @@ namespace MapControl.Android
             }
         }
 
-        private void OnCameraMove(object sender, EventArgs e)
+        private void OnCameraIdle(object sender, EventArgs e)
         {
             Stopwatch stopwatch = Stopwatch.StartNew();
 
@@ -301,9 +301,8 @@ namespace MapControl.Android
                         }
                         else
                         {
-                            // Non-clustered pins are added from their stored MarkerOptions. Those
-                            // options are filled asynchronously in AddPins, so they may not be
-                            // complete yet.
+                            // Non-clustered pins are added from their stored MarkerOptions, which
+                            // AddPins fills.
                             if (_allPinMarkerOptions.TryGetValue(newVisiblePin, out MarkerOptions markerOption))
                             {
                               
@@ -445,11 +444,7 @@ namespace MapControl.Android
 
                 if (firstUpdate)
                 {
-                    INotifyCollectionChanged notifyCollectionChanged = _formsMap.Circles;
-                    if (notifyCollectionChanged != null)
-                    {
-                        notifyCollectionChanged.CollectionChanged += CustomCirclesOnCollectionChanged;
-                    }
+                    _formsMap.Circles.CollectionChanged += CustomCirclesOnCollectionChanged;
                 }
             }
         }
@@ -558,9 +553,7 @@ namespace MapControl.Android
                     if (!customPin.Clusterize)
                     {
                         MarkerOptions markerOptions = new MarkerOptions();
-                        // The options are stored before the async fill has finished;
-                        // NativeMap.AddMarker may read them while they are still incomplete.
-                        customMarker.InitializeMarkerOptionsAsync(markerOptions, true); // NOTE: this is async
+                        customMarker.InitializeMarkerOptions(markerOptions, true);
                         _allPinMarkerOptions[customPin] = markerOptions;
                     }
 
@@ -641,8 +634,8 @@ namespace MapControl.Android
             circleOptions.InvokeRadius(circle.Radius);
             // The fill uses the circle colour at alpha 0.4; the stroke uses it unchanged.
             Color transparentColor = new Color(circle.Color.R, circle.Color.G, circle.Color.B, 0.4);
-            circleOptions.InvokeFillColor((int)transparentColor.ToAndroid());
-            circleOptions.InvokeStrokeColor((int)circle.Color.ToAndroid());
+            circleOptions.InvokeFillColor(transparentColor.ToAndroid());
+            circleOptions.InvokeStrokeColor(circle.Color.ToAndroid());
 
             circleOptions.InvokeStrokeWidth(5f);
 
@@ -655,9 +648,9 @@ namespace MapControl.Android
             {
                 if (e.NewItems != null && e.NewItems.Count > 0)
                 {
-                    foreach (object newItem in e.NewItems)
+                    foreach (CustomPolygon newItem in e.NewItems)
                     {
-                        AddPolygon((CustomPolygon)newItem);
+                        AddPolygon(newItem);
                     }
                 }
             }
@@ -667,9 +660,9 @@ namespace MapControl.Android
                 {
                     foreach (CustomPolygon oldItem in e.OldItems)
                     {
-                        if (_polygons.TryGetValue(oldItem, out Polygon circle))
+                        if (_polygons.TryGetValue(oldItem, out Polygon polygon))
                         {
-                            circle.Remove();
+                            polygon.Remove();
                             _polygons.Remove(oldItem);
                         }
                     }
@@ -731,11 +724,7 @@ namespace MapControl.Android
 
                 if (firstUpdate)
                 {
-                    INotifyCollectionChanged notifyCollectionChanged = _formsMap.Polygons;
-                    if (notifyCollectionChanged != null)
-                    {
-                        notifyCollectionChanged.CollectionChanged += CustomPolygonsOnCollectionChanged;
-                    }
+                    _formsMap.Polygons.CollectionChanged += CustomPolygonsOnCollectionChanged;
                 }
             }
         }
@@ -775,7 +764,7 @@ namespace MapControl.Android
             // Right-to-left languages put the value before the label and align the text right.
             contentsLayout.SetGravity(Translations.RightToLeft ? GravityFlags.Right : GravityFlags.Left);
 
-            int pt = 0;
+            int lineMargin = 0;
 
             _allMarkerPins.TryGetValue(marker.Id, out CustomPin customPin);
 
@@ -796,10 +785,10 @@ namespace MapControl.Android
                         LayoutParameters = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent,
                             LinearLayout.LayoutParams.WrapContent)
                         {
-                            LeftMargin = pt,
-                            TopMargin = pt,
-                            RightMargin = pt,
-                            BottomMargin = pt
+                            LeftMargin = lineMargin,
+                            TopMargin = lineMargin,
+                            RightMargin = lineMargin,
+                            BottomMargin = lineMargin
                         }
                     };
 
@@ -861,7 +850,7 @@ namespace MapControl.Android
         /// The integer version cuts off the dpi before scaling and truncates the result: 500 at
         /// 440.7 dpi gives 500*440/420 = 523.
         /// </summary>
-        private int GetDpiAdjustedValue(int value) => (int)(value * (int)_dpi) / 420;
+        private int GetDpiAdjustedValue(int value) => value * (int)_dpi / 420;
 
         public View GetInfoWindow(Marker marker)
         {
@@ -902,7 +891,7 @@ namespace MapControl.Android
                     {
                         NativeMap.MoveCamera(
                             CameraUpdateFactory.NewLatLngZoom(
-                                new LatLng((positions.First()).Latitude, (positions.Last()).Longitude),
+                                new LatLng(positions.First().Latitude, positions.Last().Longitude),
                                 Constants.DefaultEntityZoomLevel));
                     }
                 }
@@ -919,12 +908,12 @@ namespace MapControl.Android
                 // The centre is the plain average of latitudes and longitudes; the bounds built
                 // above are not used. For points on both sides of the 180th meridian, the average
                 // falls on the far side of the globe.
-                LatLng x = new LatLng(list.Average(p => p.Latitude), list.Average(p => p.Longitude));
+                LatLng center = new LatLng(list.Average(p => p.Latitude), list.Average(p => p.Longitude));
 
                 if (animate)
-                    NativeMap.AnimateCamera(CameraUpdateFactory.NewLatLng(x), 500, null);
+                    NativeMap.AnimateCamera(CameraUpdateFactory.NewLatLng(center), 500, null);
                 else
-                    NativeMap.MoveCamera(CameraUpdateFactory.NewLatLng(x));
+                    NativeMap.MoveCamera(CameraUpdateFactory.NewLatLng(center));
             }
         }
 
@@ -1083,7 +1072,7 @@ namespace MapControl.Android
 
                 if (NativeMap != null)
                 {
-                    NativeMap.CameraIdle -= OnCameraMove;
+                    NativeMap.CameraIdle -= OnCameraIdle;
                     NativeMap.SetInfoWindowAdapter(null);
                     NativeMap.SetOnInfoWindowCloseListener(null);
                     NativeMap.SetOnCameraIdleListener(null);

@@ -17,8 +17,8 @@ namespace MapControl.Android
     public class CustomMarker : Java.Lang.Object, IClusterItem
     {
         private readonly Context _context;
-        private readonly int? _iconBitmapResourceIndex;
-        private readonly List<int?> _secondaryIconsIndexes;
+        private readonly int? _iconResourceId;
+        private readonly List<int?> _secondaryIconResourceIds;
         private readonly float _labelTextSize;
         private float _labelStrokeWidth;
 
@@ -36,22 +36,22 @@ namespace MapControl.Android
         public Marker Marker { get; internal set; }
         public bool CalloutShownAtLeastOnce { get; set; }
 
-        public CustomMarker(CustomPin pin, Context context, int? iconBitmapResourceIndex,
-            List<int?> SecondaryIconsIndexes, float labelTextSize, float labelLabelStrokeWidth)
+        public CustomMarker(CustomPin pin, Context context, int? iconResourceId,
+            List<int?> secondaryIconResourceIds, float labelTextSize, float labelStrokeWidth)
         {
             Pin = pin;
             _context = context;
-            _iconBitmapResourceIndex = iconBitmapResourceIndex;
-            _secondaryIconsIndexes = SecondaryIconsIndexes;
+            _iconResourceId = iconResourceId;
+            _secondaryIconResourceIds = secondaryIconResourceIds;
             _labelTextSize = labelTextSize;
-            _labelStrokeWidth = labelLabelStrokeWidth;
+            _labelStrokeWidth = labelStrokeWidth;
         }
 
         /// <summary>
         /// Fills the options the cluster renderer uses to create the marker; blank label or address
         /// leaves title or snippet unset.
         /// </summary>
-        public void InitializeMarkerOptionsAsync(MarkerOptions markerOptions, bool setPosition = true)
+        public void InitializeMarkerOptions(MarkerOptions markerOptions, bool setPosition = true)
         {
             if (setPosition)
             {
@@ -72,19 +72,19 @@ namespace MapControl.Android
             // anchor.
             markerOptions.Anchor(0.5f, Pin.AnchorY);
             markerOptions.InvokeZIndex(Pin.ZIndex);
-            UpdateImageAsync(markerOptions);
+            UpdateImage(markerOptions);
         }
 
         private Bitmap CreateMarkerIconBitmap()
         {
-            return CreateIconBitmap(_iconBitmapResourceIndex);
+            return CreateIconBitmap(_iconResourceId);
         }
 
-        private Bitmap CreateIconBitmap(int? index)
+        private Bitmap CreateIconBitmap(int? resourceId)
         {
-            if (index.HasValue)
+            if (resourceId.HasValue)
             {
-                return BitmapFactory.DecodeResource(_context.Resources, index.Value);                       
+                return BitmapFactory.DecodeResource(_context.Resources, resourceId.Value);                       
             }
             else
             {
@@ -128,12 +128,12 @@ namespace MapControl.Android
 
                 using (Canvas canvas = new Canvas(bitmap))
                 {
-                    float centerX = bitmap.Width / 2f - boundsRect.Width() / 2f;
+                    float textX = bitmap.Width / 2f - boundsRect.Width() / 2f;
                     float bottomY = bitmap.Height - verticalPadding;
 
                     // The outline is drawn first so the fill covers its inner half.
-                    canvas.DrawText(Pin.Label, centerX, bottomY, stroke);
-                    canvas.DrawText(Pin.Label, centerX, bottomY, text);
+                    canvas.DrawText(Pin.Label, textX, bottomY, stroke);
+                    canvas.DrawText(Pin.Label, textX, bottomY, text);
                 }
 
                 return bitmap;
@@ -152,7 +152,7 @@ namespace MapControl.Android
         /// With a label, one combined bitmap becomes the icon; without a label, the plain resource
         /// icon is used, and with neither the default marker stays.
         /// </summary>
-        private void UpdateImageAsync(MarkerOptions markerOptions)
+        private void UpdateImage(MarkerOptions markerOptions)
         {
             if (!string.IsNullOrWhiteSpace(Pin.Label))
             {
@@ -171,22 +171,22 @@ namespace MapControl.Android
                     int circlePadding = 5;
                     int secondaryIconPadding = 20;
                     double secondaryIconSizePcg = 50.0 * 0.01;
-                    double secondaryIconVPaddingPcg = 0.2f;
+                    double secondaryIconGapPcg = 0.2f;
 
                     //sum up secondary icons width/height if any
                     int secondaryIconsWidth = 0;
                     int secondaryIconSize = 0;
-                    int secondaryIconsVerticalPadding = 0;
+                    int secondaryIconsGap = 0;
 
-                    if (_secondaryIconsIndexes != null && _secondaryIconsIndexes.Count > 0)
+                    if (_secondaryIconResourceIds != null && _secondaryIconResourceIds.Count > 0)
                     {
                         // Badge size and gap scale with the main icon. For a 64 px icon and 3
                         // badges: gap 12, size 32, total 3*32 + 2*12 + 20 = 140.
-                        secondaryIconsVerticalPadding = (int)(bitmapMarker.Width * secondaryIconVPaddingPcg);
+                        secondaryIconsGap = (int)(bitmapMarker.Width * secondaryIconGapPcg);
                         secondaryIconSize = (int)(bitmapMarker.Width * secondaryIconSizePcg);
 
-                        secondaryIconsWidth = _secondaryIconsIndexes.Count * secondaryIconSize +
-                                              (_secondaryIconsIndexes.Count - 1) * secondaryIconsVerticalPadding +
+                        secondaryIconsWidth = _secondaryIconResourceIds.Count * secondaryIconSize +
+                                              (_secondaryIconResourceIds.Count - 1) * secondaryIconsGap +
                                               secondaryIconPadding;
                     }
 
@@ -224,18 +224,18 @@ namespace MapControl.Android
                                   null);
 
                             // secondary (smaller) icons, if any
-                            if (_secondaryIconsIndexes != null && _secondaryIconsIndexes.Count > 0)
+                            if (_secondaryIconResourceIds != null && _secondaryIconResourceIds.Count > 0)
                             {
-                                for (int i = 0; i < _secondaryIconsIndexes.Count; i++)
+                                for (int i = 0; i < _secondaryIconResourceIds.Count; i++)
                                 {
                                     // Each badge is decoded and scaled to a square of the computed
                                     // size, then released after drawing.
-                                    using (var ico = CreateIconBitmap(_secondaryIconsIndexes[i]))
+                                    using (var ico = CreateIconBitmap(_secondaryIconResourceIds[i]))
                                     using (var scaledIco = Bitmap.CreateScaledBitmap(ico, secondaryIconSize, secondaryIconSize, true))
                                     {
                                         canvas.DrawBitmap(
                                                scaledIco,
-                                               newBitmapWidth / 2f + bitmapMarker.Width / 2f + secondaryIconPadding + i * (secondaryIconSize + secondaryIconsVerticalPadding),
+                                               newBitmapWidth / 2f + bitmapMarker.Width / 2f + secondaryIconPadding + i * (secondaryIconSize + secondaryIconsGap),
                                                (Pin.ShowCircle ? bitmapMarker.Height / 2f : newBitmapHeight / 2f) - secondaryIconSize / 2f, //vertical center of the main icon
                                                null);
                                     }
@@ -259,10 +259,10 @@ namespace MapControl.Android
                 }
             }
 
-            if (_iconBitmapResourceIndex.HasValue)
+            if (_iconResourceId.HasValue)
             {
                 using (BitmapDescriptor bitmapDescriptorMarker =
-                    BitmapDescriptorFactory.FromResource(_iconBitmapResourceIndex.Value))
+                    BitmapDescriptorFactory.FromResource(_iconResourceId.Value))
                 {
                     markerOptions.SetIcon(bitmapDescriptorMarker);
                 }
