@@ -17,8 +17,8 @@ namespace JaldeVia.Test.Droid.Services
 
         public Thickness GetSafeAreaInsets()
         {
-            var activity = Android.App.Activity.Current;
-            bool translucentStatus = activity != null && (activity.Window.Flags & WindowManagerFlags.TranslucentStatus) != 0;
+            var activity = Xamarin.Forms.Forms.Context as Android.App.Activity;
+            bool translucentStatus = activity != null && (activity.Window.Attributes.Flags & WindowManagerFlags.TranslucentStatus) != 0;
             return new Thickness(0, translucentStatus ? StatusBarHeightDp : 0, 0, 0);
         }
     }

@@ -10,8 +10,6 @@ namespace Android.App
 {
     public class Activity : global::Android.Content.Context
     {
-        public static Activity Current { get; private set; }
-
         public Window Window { get; } = new Window();
 
         public int ThemeResId { get; private set; }
@@ -27,7 +25,6 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
-            Current = this;
             Application.Context = this;
         }
 

@@ -24,15 +24,20 @@ namespace Android.Views
         DrawsSystemBarBackgrounds = unchecked((int)0x80000000)
     }
 
+    public class WindowManagerLayoutParams : Java.Lang.Object
+    {
+        public WindowManagerFlags Flags { get; set; }
+    }
+
     public class Window : Java.Lang.Object
     {
-        public WindowManagerFlags Flags { get; private set; }
+        public WindowManagerLayoutParams Attributes { get; } = new WindowManagerLayoutParams();
 
         public Color StatusBarColor { get; private set; }
 
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+        public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
 
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
+        public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
 
         public void SetStatusBarColor(Color color) => StatusBarColor = color;
     }
