@@ -17,9 +17,9 @@ namespace WelteRo
             return Constants.AllExceptions.Contains(theEvent.EventType_Id);
         }
 
-        public static Boolean IsException(this LastKnownPosition lastKnownPostition)
+        public static Boolean IsException(this LastKnownPosition lastKnownPosition)
         {
-            return Constants.AllExceptions.Contains(lastKnownPostition.EventType_Id);
+            return Constants.AllExceptions.Contains(lastKnownPosition.EventType_Id);
         }
     }
 }

@@ -208,8 +208,7 @@ namespace WelteRo.ApiAccess
             await HandleToken();
             Console.WriteLine(url);
             var jsonString = await GetResponseString(url);
-            var obj = JObject.Parse(jsonString);
-            var count = obj["@odata.count"];
+            var count = JObject.Parse(jsonString)["@odata.count"];
             // Returns 0 when the response has no "@odata.count", so the url has to ask for a
             // count.
             return count != null ? Convert.ToInt64(count) : 0;

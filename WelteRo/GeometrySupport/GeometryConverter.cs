@@ -20,20 +20,20 @@ namespace WelteRo.GeometrySupport
 		private static string GetNextEmptyOrOpener(WktStreamTokenizer tokenizer)
 		{
 			tokenizer.NextToken();
-			string outVal = tokenizer.GetStringValue();
-			if (outVal == "EMPTY" || outVal == "(")
-				return outVal;
+			string nextWord = tokenizer.GetStringValue();
+			if (nextWord == "EMPTY" || nextWord == "(")
+				return nextWord;
 			else
-				throw new Exception("Expected 'EMPTY' or '(' but encountered '" + outVal + "'");
+				throw new Exception("Expected 'EMPTY' or '(' but encountered '" + nextWord + "'");
 		}
 		private static string GetNextCloserOrComma(WktStreamTokenizer tokenizer)
 		{
 			tokenizer.NextToken();
-			string outVal = tokenizer.GetStringValue();
-			if (outVal == "," || outVal == ")")
-				return outVal;
+			string nextWord = tokenizer.GetStringValue();
+			if (nextWord == "," || nextWord == ")")
+				return nextWord;
 			else
-				throw new Exception("Expected ')' or ',' but encountered '" + outVal + "'");
+				throw new Exception("Expected ')' or ',' but encountered '" + nextWord + "'");
 		}
 		private static double GetNextNumber(WktStreamTokenizer tokenizer)
 		{
@@ -44,31 +44,31 @@ namespace WelteRo.GeometrySupport
 		private static string ReadPolygonText(WktStreamTokenizer tokenizer)
 		{
 			string nextToken = GetNextEmptyOrOpener(tokenizer);
-			string points;
+			string geometryText;
 			if (nextToken != "EMPTY")
 			{
 				GetNextEmptyOrOpener(tokenizer);
-				List<Point> points1 = new List<Point>();
+				List<Point> points = new List<Point>();
 				do
 				{
 					// The second number is negated as it is read, so WKT y 52.1 is stored as
 					// Latitude -52.1.
-					points1.Add(new Point(GetNextNumber(tokenizer), -GetNextNumber(tokenizer)));
+					points.Add(new Point(GetNextNumber(tokenizer), -GetNextNumber(tokenizer)));
 					nextToken = GetNextCloserOrComma(tokenizer);
 				}
 				while (nextToken == ",");
 
 				// WKT rings repeat the first point at the end; dropping it leaves the distinct
 				// corners, and ScopeGeomToWkt closes the ring again.
-				points1.RemoveAt(points1.Count - 1); // Last point redundant in WKT
+				points.RemoveAt(points.Count - 1); // Last point redundant in WKT
 
 				StringBuilder strbldRetVal = new StringBuilder();
 				bool isRectangle = false;
-				// Only a four-corner ring whose points share two latitudes and two longitudes
+				// Only a four-corner ring whose geometryText share two latitudes and two longitudes
 				// becomes "R"; any other ring, including a rotated square, stays "P".
-				if (points1.Count == 4)
+				if (points.Count == 4)
 				{
-					List<Point> rectPoints = points1.OrderBy(p => p.Latitude).ToList();
+					List<Point> rectPoints = points.OrderBy(p => p.Latitude).ToList();
 
 					if (rectPoints[0].Latitude == rectPoints[1].Latitude && rectPoints[2].Latitude == rectPoints[3].Latitude)
 					{
@@ -77,7 +77,7 @@ namespace WelteRo.GeometrySupport
 						decimal topY = rectPoints[0].Latitude;
 						decimal botY = rectPoints[2].Latitude;
 
-						rectPoints = points1.OrderBy(p => p.Longitude).ToList();
+						rectPoints = points.OrderBy(p => p.Longitude).ToList();
 
 						if (rectPoints[0].Longitude == rectPoints[1].Longitude && rectPoints[2].Longitude == rectPoints[3].Longitude)
 						{
@@ -93,17 +93,17 @@ namespace WelteRo.GeometrySupport
 				if (!isRectangle)	// Polygon
 				{
 					strbldRetVal.Append("P");
-					foreach (Point p in points1)
+					foreach (Point p in points)
 					{
 						strbldRetVal.AppendFormat(CultureInfo.InvariantCulture, " {0} {1}", p.Longitude, p.Latitude);
 					}
 				}
 
-				points = strbldRetVal.ToString();
+				geometryText = strbldRetVal.ToString();
 			}
 			else
-				points = "";
-			return points;
+				geometryText = "";
+			return geometryText;
 		}
 		/// <summary>
 		/// A WKT POINT becomes a circle with the caller's radius, e.g. POINT (5 52) with radius 100
@@ -111,7 +111,6 @@ namespace WelteRo.GeometrySupport
 		/// </summary>
 		private static string ReadCircleText(WktStreamTokenizer tokenizer, double radius)
 		{
-			string strRet;
 			string nextToken = GetNextEmptyOrOpener(tokenizer);
 
 			if (nextToken == "EMPTY")
@@ -119,8 +118,7 @@ namespace WelteRo.GeometrySupport
 
 			Point point = new Point(GetNextNumber(tokenizer), -GetNextNumber(tokenizer));
 
-			strRet = string.Format(CultureInfo.InvariantCulture, "C {0} {1} {2}", point.Longitude, point.Latitude, radius);
-			return strRet;
+			return string.Format(CultureInfo.InvariantCulture, "C {0} {1} {2}", point.Longitude, point.Latitude, radius);
 		}
 		private static string ReadCorridorText(WktStreamTokenizer tokenizer, double radius)
 		{
@@ -190,7 +188,7 @@ namespace WelteRo.GeometrySupport
 
 			string nextToken = GetNextEmptyOrOpener(tokenizer);
 			// The upper-cased type is tested, so "polygon ((..." also has its second opener read.
-			if (pair.Geometry == "POLYGON")
+			if (pair.IsPolygon)
 			{
 				nextToken = GetNextEmptyOrOpener(tokenizer);
 			}
@@ -262,13 +260,13 @@ namespace WelteRo.GeometrySupport
 					retVal.BufferValue = 0;
 					break;
 				case 'T': // LineString / corridor
-					var parts1 = geometryScope.Split('~');
-					parts = parts1[1].Split(' ');
-					retVal.BufferValue = double.Parse(parts1[0], CultureInfo.InvariantCulture);
-					int numberOfParts1 = parts.GetLength(0);
-					if (numberOfParts1 % 2 != 0)
-						numberOfParts1--;
-					for (var cnt = 0; cnt < numberOfParts1; cnt += 2)
+					var bufferAndCoordinates = geometryScope.Split('~');
+					parts = bufferAndCoordinates[1].Split(' ');
+					retVal.BufferValue = double.Parse(bufferAndCoordinates[0], CultureInfo.InvariantCulture);
+					numberOfParts = parts.GetLength(0);
+					if (numberOfParts % 2 != 0)
+						numberOfParts--;
+					for (var cnt = 0; cnt < numberOfParts; cnt += 2)
 					{
 						strbldRetVal.AppendFormat(CultureInfo.InvariantCulture, ", {0} {1}",
 							double.Parse(parts[cnt], CultureInfo.InvariantCulture),

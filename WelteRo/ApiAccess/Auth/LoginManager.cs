@@ -162,11 +162,11 @@ namespace WelteRo.ApiAccess.Auth
 			var content = new StringContent(contentString);
 			content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 
-			var tokenResponse = await client.PostAsync(Url, content);
+			var response = await client.PostAsync(Url, content);
 
-			var tokenResponseString = await tokenResponse.Content.ReadAsStringAsync();
+			var tokenResponseString = await response.Content.ReadAsStringAsync();
 
-			if (!tokenResponse.IsSuccessStatusCode)
+			if (!response.IsSuccessStatusCode)
 			{
 				System.Console.WriteLine("GetTokenByContentString() not successful, response: " + tokenResponseString);
 
