@@ -22,12 +22,12 @@ namespace JaldeVia.Test.Pages
         }
 
         private bool busy;
-        private string feedbak;
+        private string feedback;
 
         public string Feedback
         {
-            get => feedbak;
-            set => SetField(ref feedbak, value);
+            get => feedback;
+            set => SetField(ref feedback, value);
         }
 
         public bool Busy

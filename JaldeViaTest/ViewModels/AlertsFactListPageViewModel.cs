@@ -41,7 +41,7 @@ namespace JaldeVia.Test.ViewModels
 
                 // Both date bounds are exclusive, and the page size of twenty must match Take(20)
                 // paging elsewhere.
-                return await WelteRoClient.Instance.GetList<Alert>($"{baseUrl}&$filter=vehicle/vehicleGroups/any(x: x/id eq {properties.SelectedVehicleGroup.Id}) and eventUtcTimestamp gt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and eventUtcTimestamp lt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)} {subQuery}&$skip={skip}&$top={20}");
+                return await WelteRoClient.Instance.GetList<Alert>($"{baseUrl}&$filter=vehicle/vehicleGroups/any(x: x/id eq {properties.SelectedVehicleGroup.Id}) and eventUtcTimestamp gt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and eventUtcTimestamp lt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)} {subQuery}&$skip={skip}&$top={PAGE_SIZE}");
             }
             else
             {
@@ -50,7 +50,7 @@ namespace JaldeVia.Test.ViewModels
                     throw new Exception("Vehicle not selected!");
                 }
 
-                return await WelteRoClient.Instance.GetList<Alert>($"{baseUrl}&$filter=vehicle_Id eq {properties.SelectedVehicle.Id} and eventUtcTimestamp gt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and eventUtcTimestamp lt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)} {subQuery}&$skip={skip}&$top={20}");
+                return await WelteRoClient.Instance.GetList<Alert>($"{baseUrl}&$filter=vehicle_Id eq {properties.SelectedVehicle.Id} and eventUtcTimestamp gt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and eventUtcTimestamp lt {Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)} {subQuery}&$skip={skip}&$top={PAGE_SIZE}");
             }
         }
 

@@ -266,9 +266,9 @@ namespace JaldeVia.Test.ViewModels
         {
             // All three feature ids must be present.
             return
-            Instance.UserHasFeature("4A3FFB0A-7A81-4777-9D14-D9AB5EEA4D4C")     &&
-            Instance.UserHasFeature("166DCF41-CB7B-48C5-ACFF-5D649C511892")     &&
-            Instance.UserHasFeature("7F3BAEDE-750B-4F55-A1D8-F1CB285935FD");
+            Instance.UserHasFeature(Feature.UnitController)     &&
+            Instance.UserHasFeature(Feature.VehicleEnablement)     &&
+            Instance.UserHasFeature(Feature.VehicleRecovery);
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace JaldeVia.Test.ViewModels
         public bool GetIsPollAvailable(Guid? selectedVehicleId)
         {
             // A single feature id is enough here.
-            return Instance.UserHasFeature("1FEAD233-E4BC-4E4A-9016-59AA1D3672FE");
+            return Instance.UserHasFeature(Feature.VehiclePoll);
         }
     }
 }

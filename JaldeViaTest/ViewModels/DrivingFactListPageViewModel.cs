@@ -18,12 +18,12 @@ namespace JaldeVia.Test.ViewModels
         {
             this.vehiclePositions = vehiclePositions;
 
-            this.vehiclePositions.CollectionChanged += async (e, a) =>
+            this.vehiclePositions.CollectionChanged += async (sender, e) =>
             {
                 // Replace events are skipped, so position updates in place do not reload the list;
                 // adds and removals do. The reset of the map's reload is skipped too: its list reload,
                 // still running when the adds come, would end empty after theirs and stop the list.
-                if (a.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Replace && a.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                if (e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Replace && e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
                     await RefreshData();
                 }
@@ -48,7 +48,7 @@ namespace JaldeVia.Test.ViewModels
             }
 
             // Pages of twenty; for example skip 40 returns items 41 to 60 of the filtered list.
-            return list.Skip(skip).Take(20).ToList();
+            return list.Skip(skip).Take(PAGE_SIZE).ToList();
         }
 
         protected override bool AreEntitiesEqual(LastKnownPosition first, LastKnownPosition second)

@@ -53,7 +53,7 @@ namespace JaldeVia.Test.ViewModels
                     $"vehicleGroup_Id={_properties.SelectedVehicleGroup.Id}&" +
                     $"$filter=({Constants.ExceptionsFilter}) {exceptionSearchTextFilter}&" +
                     $"$skip={skip}&" +
-                    $"$top={20}");
+                    $"$top={PAGE_SIZE}");
             }
 
             if (_properties.SelectedVehicle == null)
@@ -68,7 +68,7 @@ namespace JaldeVia.Test.ViewModels
                 $"vehicle_Id={_properties.SelectedVehicle.Id}&" +
                 $"$filter=({Constants.ExceptionsFilter}) {exceptionSearchTextFilter}&" +
                 $"$skip={skip}&" +
-                $"$top={20}");
+                $"$top={PAGE_SIZE}");
         }
 
         /// <summary>

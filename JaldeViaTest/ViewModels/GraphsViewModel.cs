@@ -59,7 +59,7 @@ namespace JaldeVia.Test.ViewModels
         #region constructor
         public GraphsViewModel()
         {
-            UpdateStockPrices();
+            AddRandomTripCounts();
         }
         #endregion
 
@@ -68,7 +68,7 @@ namespace JaldeVia.Test.ViewModels
         /// Adds 9 points (i = 1 to 9) with random counts from 0 to 999, so a collection capped at
         /// 10 is not yet full.
         /// </summary>
-        private void UpdateStockPrices()
+        private void AddRandomTripCounts()
         {
             for (int i = 1; i < 10; i++)
             {

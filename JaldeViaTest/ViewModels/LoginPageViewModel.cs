@@ -31,7 +31,7 @@ namespace JaldeVia.Test.ViewModels
                 if (userName != value)
                 {
                     userName = value;
-                    RaiseOneNotifyPropertyChanged();
+                    RaisePropertyChanged();
                 }
             }
         }
@@ -48,7 +48,7 @@ namespace JaldeVia.Test.ViewModels
                 if (password != value)
                 {
                     password = value;
-                    RaiseOneNotifyPropertyChanged();
+                    RaisePropertyChanged();
                 }
             }
         }
@@ -167,7 +167,7 @@ namespace JaldeVia.Test.ViewModels
                 if (environmentManager != value)
                 {
                     environmentManager = value;
-                    RaiseOneNotifyPropertyChanged();
+                    RaisePropertyChanged();
                 }
             }
         }
@@ -186,7 +186,7 @@ namespace JaldeVia.Test.ViewModels
                 if (_isEnvironmentPickerVisible != value)
                 {
                     _isEnvironmentPickerVisible = value;
-                    RaiseOneNotifyPropertyChanged();
+                    RaisePropertyChanged();
                 }
             }
         }
@@ -210,7 +210,7 @@ namespace JaldeVia.Test.ViewModels
             Password = "";
         }
 
-        private void RaiseOneNotifyPropertyChanged([CallerMemberName] string propertyName = null) => OnPropertyChanged(propertyName);
+        private void RaisePropertyChanged([CallerMemberName] string propertyName = null) => OnPropertyChanged(propertyName);
 
         /// <summary>
         /// Polls once a second and writes settings only when the token JSON has changed.

@@ -26,7 +26,7 @@ namespace JaldeVia.Test.ViewModels
             var results = parentViewModel.Alerts
                 .OrderByDescending(a => a.EventUtcTimestamp)
                 .Skip(skip)
-                .Take(20)
+                .Take(PAGE_SIZE)
                 .ToList();
 
             if (results != null && results.Count > 0)

@@ -26,7 +26,7 @@ namespace JaldeVia.Test.ViewModels
             var results = parentViewModel.Exceptions
                 .OrderByDescending(e => e.UtcTimestamp)
                 .Skip(skip)
-                .Take(20)
+                .Take(PAGE_SIZE)
                 .ToList();
 
             if (results != null && results.Count > 0)

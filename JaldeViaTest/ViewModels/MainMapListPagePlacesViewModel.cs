@@ -26,7 +26,7 @@ namespace JaldeVia.Test.ViewModels
             await Task.Delay(10);
 
             // get current page
-            var places = parentViewModel.Places.OrderBy(p => p.Description).Skip(skip).Take(20).ToList();
+            var places = parentViewModel.Places.OrderBy(p => p.Description).Skip(skip).Take(PAGE_SIZE).ToList();
             if (places != null && places.Count > 0)
             {
                 return places.Select(p => new SelectableEntity<Place>(p)).ToList();

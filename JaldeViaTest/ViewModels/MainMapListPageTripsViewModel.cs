@@ -22,7 +22,7 @@ namespace JaldeVia.Test.ViewModels
             await Task.Delay(10);
 
             // get current page
-            var trips = parentViewModel.Trips.OrderByDescending(t => t.StartUtcTimestamp).Skip(skip).Take(20).ToList();
+            var trips = parentViewModel.Trips.OrderByDescending(t => t.StartUtcTimestamp).Skip(skip).Take(PAGE_SIZE).ToList();
             // A page with no trips returns null, not an empty list.
             if (trips != null && trips.Count > 0)
             {

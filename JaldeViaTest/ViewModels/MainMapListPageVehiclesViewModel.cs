@@ -55,7 +55,7 @@ namespace JaldeVia.Test.ViewModels
             await Task.Delay(10);
 
             // get current page
-            var vehicles = parentViewModel.Vehicles.OrderByDescending(v => v.UtcTimestamp).Skip(skip).Take(20).ToList();
+            var vehicles = parentViewModel.Vehicles.OrderByDescending(v => v.UtcTimestamp).Skip(skip).Take(PAGE_SIZE).ToList();
             if (vehicles != null && vehicles.Count > 0)
             {
                 return vehicles.Select(v => new SelectableEntity<LastKnownPosition>(v)).ToList();

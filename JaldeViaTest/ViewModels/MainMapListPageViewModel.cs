@@ -227,18 +227,18 @@ namespace JaldeVia.Test.ViewModels
             SetPickerItemValue(Constants.ENTITY_PLACE, JaldeVia.Test.Resources.AppResources.Places, Places.Count);
 
             // this is needed to force the Picker to refresh
-            var tempItem = SelectedEntityPickerItem;
+            var previousSelectedItem = SelectedEntityPickerItem;
             // The same items are wrapped in a new collection so that the property change makes the
             // Picker rebind and show the new descriptions.
             EntityPickerItems = new ObservableCollection<MainMapListPageEntityPickerItem>(EntityPickerItems);
-            if (tempItem != null)
+            if (previousSelectedItem != null)
             {
                 // Xamarin picker does not refresh itself directily when I update EntityPickerItems
                 // So it is needed to delay and restore the selected item
                 Task.Run(async () =>
                 {
                     await Task.Delay(500);
-                    SelectedEntityPickerItem = EntityPickerItems.FirstOrDefault(e => e.EntityId == tempItem.EntityId);
+                    SelectedEntityPickerItem = EntityPickerItems.FirstOrDefault(e => e.EntityId == previousSelectedItem.EntityId);
                 });
             }
         }
@@ -280,7 +280,7 @@ namespace JaldeVia.Test.ViewModels
         void GetExceptions()
         {
             allExceptionEventLists = new List<EventList>();
-            var tempList = new List<Event>();
+            var exceptionEvents = new List<Event>();
             foreach (var eventList in allEventLists)
             {
                 // Only single-exception event lists that have events are kept, and the first event
@@ -289,10 +289,10 @@ namespace JaldeVia.Test.ViewModels
                 if(eventList.IsSingleException && eventList.Events.Count > 0)
                 {
                     allExceptionEventLists.Add(eventList);
-                    tempList.Add(eventList.Events.FirstOrDefault());
+                    exceptionEvents.Add(eventList.Events.FirstOrDefault());
                 }
             }
-            Exceptions = new ObservableCollection<Event>(tempList);
+            Exceptions = new ObservableCollection<Event>(exceptionEvents);
         }
 
         /// <summary>

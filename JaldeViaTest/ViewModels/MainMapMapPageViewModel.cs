@@ -98,9 +98,9 @@ namespace JaldeVia.Test.ViewModels
             await SavePlottedObjects();
         }
 
-        public async Task PinMapObjectsFromOther(ObjectPlotter otherPloter)
+        public async Task PinMapObjectsFromOther(ObjectPlotter otherPlotter)
         {
-            ObjectPlotter.FlatCopyEntitiesFromOther(otherPloter);
+            ObjectPlotter.FlatCopyEntitiesFromOther(otherPlotter);
             await SavePlottedObjects();
         }
 
@@ -172,16 +172,16 @@ namespace JaldeVia.Test.ViewModels
                 // List<TObject> cannot be passed as List<IPlottableEntity> because List<T> is
                 // invariant, so the items are cast into a new list.
                 var entities = objects.Select(e => (IPlottableEntity)e).ToList();
-                await RemoveMultupleObjects(entities);
+                await RemoveMultipleObjects(entities);
             }
         }
 
-        public async Task RemoveMultupleObjects(List<IPlottableEntity> entities)
+        public async Task RemoveMultipleObjects(List<IPlottableEntity> entities)
         {
             // A null or empty list removes nothing and skips the save.
             if (entities != null && entities.Count > 0)
             {
-                MapViewModel.RemoveMultipleEntitles(entities, true);
+                MapViewModel.RemoveMultipleEntities(entities, true);
                 await SavePlottedObjects();
             }
         }

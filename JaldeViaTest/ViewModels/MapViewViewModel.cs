@@ -236,11 +236,11 @@ namespace JaldeVia.Test.ViewModels
                 }
                 SetField(ref _showLabels, value);
 
-                var trip = CurrentlyPlottedEntity?.RelatedEvents.Entities.FirstOrDefault() as PlottableEntityEventList;
-                if (trip != null)
+                var eventList = CurrentlyPlottedEntity?.RelatedEvents.Entities.FirstOrDefault() as PlottableEntityEventList;
+                if (eventList != null)
                 {
-                    trip.ShowLabels = value;
-                    trip.ReplotSelfOnly();
+                    eventList.ShowLabels = value;
+                    eventList.ReplotSelfOnly();
                 }
                 var message = value ? AppResources.LabelsShown : AppResources.LabelsHidden;
                 ShowToast(message);
@@ -508,18 +508,18 @@ namespace JaldeVia.Test.ViewModels
 
         private EventList? GetEventListFromEvent(Event theEvent)
         {
-            var eventListList = ObjectPlotter.PlottableEntities.GetAllObjectsByObjectType<EventList>();
+            var eventLists = ObjectPlotter.PlottableEntities.GetAllObjectsByObjectType<EventList>();
             EventList? eventList = null;
             if (theEvent.IsException())
             {
                 // An exception is looked up first as a single-event list, so an exception plotted
                 // on its own is chosen over the trip list that also contains it; otherwise the
                 // first list holding the event is used.
-                eventList = eventListList.FirstOrDefault(el => el.Events.Count == 1 && el.Events.Any(e => e.Id == theEvent.Id));
+                eventList = eventLists.FirstOrDefault(el => el.Events.Count == 1 && el.Events.Any(e => e.Id == theEvent.Id));
             }
             if (eventList == null)
             {
-                eventList = eventListList.FirstOrDefault(el => el.Events.Any(e => e.Id == theEvent.Id));
+                eventList = eventLists.FirstOrDefault(el => el.Events.Any(e => e.Id == theEvent.Id));
             }
             return eventList;
         }
@@ -581,7 +581,7 @@ namespace JaldeVia.Test.ViewModels
         /// recursive call with raiseEvent false, so the event and toast fire once for the whole
         /// batch. A null or empty list does nothing.
         /// </summary>
-        public void RemoveMultipleEntitles(List<IPlottableEntity?> entities, bool raiseEvent = true)
+        public void RemoveMultipleEntities(List<IPlottableEntity?> entities, bool raiseEvent = true)
         {
             if (entities != null && entities.Count > 0)
             {
@@ -592,7 +592,7 @@ namespace JaldeVia.Test.ViewModels
                     {
                         //Remove events as well
                         var eventsToRemove = ObjectPlotter.PlottableEntities.RelatedEvents.Entities.Where(e => (e.Entity as EventList).ParentTripId == trip.Id).Select(e => e.Entity).ToList();
-                        RemoveMultipleEntitles(eventsToRemove.ToList(), false);
+                        RemoveMultipleEntities(eventsToRemove, false);
                     }
                 }
                 if (raiseEvent)
@@ -862,10 +862,10 @@ namespace JaldeVia.Test.ViewModels
 
         private PlottableEntityTrip GetPlottedTrip()
         {
-            var tryCast = CurrentlyPlottedEntity as PlottableEntityTrip;
-            if (tryCast != null)
+            var trip = CurrentlyPlottedEntity as PlottableEntityTrip;
+            if (trip != null)
             {
-                return tryCast;
+                return trip;
             }
             // Returns the entity itself when it is a trip, otherwise the first related trip, or
             // null.

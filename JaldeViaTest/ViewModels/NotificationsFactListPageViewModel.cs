@@ -49,7 +49,7 @@ namespace JaldeVia.Test.ViewModels
 
             // Pages are twenty items; skip is supplied by the infinite-scroll base, for example
             // skip 40 asks for items 41 to 60.
-            query += $"&$skip={skip}&$top={20}";
+            query += $"&$skip={skip}&$top={PAGE_SIZE}";
 
             return await WelteRoClient.Instance.GetList<Notification>(query);
         }

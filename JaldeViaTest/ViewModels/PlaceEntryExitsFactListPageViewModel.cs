@@ -41,7 +41,7 @@ namespace JaldeVia.Test.ViewModels
                         $" and ((entryUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and entryUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)})" +
                         $" or exitUtcTimestamp eq null or (exitUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and exitUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}))) {TextSearchFilter}" +
                         $"&$orderby=entryUtcTimestamp desc" +
-                        $"&$skip={skip}&$top={20}");
+                        $"&$skip={skip}&$top={PAGE_SIZE}");
 
             }
             else if (properties.FactMode == Common.Constants.FACT_MODE_SINGLE_VEHICLE)
@@ -55,7 +55,7 @@ namespace JaldeVia.Test.ViewModels
                     $" and ((entryUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and entryUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)})" +
                     $" or exitUtcTimestamp eq null or (exitUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and exitUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}))) {TextSearchFilter}" +
                     $"&$orderby=entryUtcTimestamp desc" +
-                    $"&$skip={skip}&$top={20}");
+                    $"&$skip={skip}&$top={PAGE_SIZE}");
 
             }
             else if (properties.FactMode == Common.Constants.FACT_MODE_PLACE_GROUP)
@@ -69,7 +69,7 @@ namespace JaldeVia.Test.ViewModels
                     $" and ((entryUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and entryUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)})" +
                     $" or exitUtcTimestamp eq null or (exitUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and exitUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}))) {TextSearchFilter}" +
                     $"&$orderby=entryUtcTimestamp desc" +
-                    $"&$skip={skip}&$top={20}");
+                    $"&$skip={skip}&$top={PAGE_SIZE}");
 
             }
             else
@@ -82,7 +82,7 @@ namespace JaldeVia.Test.ViewModels
                     $" and ((entryUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and entryUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)})" +
                     $" or exitUtcTimestamp eq null or (exitUtcTimestamp gt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)} and exitUtcTimestamp lt {Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}))) {TextSearchFilter}" +
                     $"&$orderby=entryUtcTimestamp desc" +
-                    $"&$skip={skip}&$top={20}");
+                    $"&$skip={skip}&$top={PAGE_SIZE}");
             }
 
         }

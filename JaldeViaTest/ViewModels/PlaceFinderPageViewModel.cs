@@ -49,8 +49,7 @@ namespace JaldeVia.Test.ViewModels
 			// condition.
 			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : " and contains(description, '" + Uri.EscapeDataString(SearchText.Replace("'", "''")) + "')";
 
-			var availablePlaces = await WelteRoClient.Instance.GetList<Place>("Places?$format=json&$filter=placeGroups/any(x: x/id eq " + SelectedPlaceGroup.Id + ")" + searchString + "&$orderby=description&$skip=" + skip + "&$top=" + 20);
-			return availablePlaces;
+			return await WelteRoClient.Instance.GetList<Place>("Places?$format=json&$filter=placeGroups/any(x: x/id eq " + SelectedPlaceGroup.Id + ")" + searchString + "&$orderby=description&$skip=" + skip + "&$top=" + PAGE_SIZE);
 		}
 
 		protected override bool AreEntitiesEqual(Place first, Place second)

@@ -32,7 +32,7 @@ namespace JaldeVia.Test.ViewModels
 			// doubled for the OData literal.
 			var searchString = string.IsNullOrWhiteSpace(SearchText) ? "" : "&$filter=contains(description, '" + Uri.EscapeDataString(SearchText.Replace("'", "''")) + "')";
 			// Ordering by description keeps $skip paging consistent across the twenty-item pages.
-			return await WelteRoClient.Instance.GetList<PlaceGroup>("PlaceGroups?$select=id,description,placeCount&$orderby=description" + searchString + "&$skip=" + skip + "&$top=" + 20);
+			return await WelteRoClient.Instance.GetList<PlaceGroup>("PlaceGroups?$select=id,description,placeCount&$orderby=description" + searchString + "&$skip=" + skip + "&$top=" + PAGE_SIZE);
 		}
 
 		protected override bool AreEntitiesEqual(PlaceGroup first, PlaceGroup second)

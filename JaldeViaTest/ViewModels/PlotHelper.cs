@@ -62,7 +62,7 @@ namespace JaldeVia.Test.ViewModels
                     // events is non-empty here, so firstEvent and lastEvent are never null.
                     var firstEvent = events.FirstOrDefault();
                     var lastEvent = events.LastOrDefault();
-                    var tempTrip = new Trip
+                    var unfinishedTrip = new Trip
                     {
                         IsFakeUnfinished = true,
                         Id = firstEvent.Id, // Hack/cheat to get us an actual route so we can plot it
@@ -78,10 +78,10 @@ namespace JaldeVia.Test.ViewModels
                         StartUtcTimestamp = firstEvent.UtcTimestamp,
                     };
 
-                    eventList.ParentTripId = tempTrip.Id;
+                    eventList.ParentTripId = unfinishedTrip.Id;
                     // root is replaced by the synthetic trip so the event list below becomes its
                     // child.
-                    root = objectPlotter.CreatePlottableEntity(tempTrip, root);
+                    root = objectPlotter.CreatePlottableEntity(unfinishedTrip, root);
                 }
 
                 var plottedEvents = objectPlotter.CreatePlottableEntity(eventList, root) as PlottableEntityEventList;
@@ -128,9 +128,11 @@ namespace JaldeVia.Test.ViewModels
             {
                 // Assumes every related entity is a PlottableEntityEventList wrapping an
                 // EventList; any other type would make the cast yield null and the Where throw.
-                var exceptionsToRemove = eventList.RelatedEvents.Entities.Select(e => new { e, el = e as PlottableEntityEventList }).Select(a => new { a, ele = a.el.Entity as EventList })
-                                                  .Where(a => a.ele.IsSingleException)
-                                                  .Select(a => a.a.e).ToList();
+                var exceptionsToRemove = (from entity in eventList.RelatedEvents.Entities
+                                          let plottedEvents = entity as PlottableEntityEventList
+                                          let events = plottedEvents.Entity as EventList
+                                          where events.IsSingleException
+                                          select entity).ToList();
                 eventList.RelatedEvents.RemoveEntitiesFromList(exceptionsToRemove, false);
             }
             else
@@ -157,9 +159,7 @@ namespace JaldeVia.Test.ViewModels
 
             if (geofenceEntryExit.Place == null)
             {
-                var place = await WelteRoClient.Instance.GetSingle<Place>($"Places({geofenceEntryExit.Place_Id})");
-
-                geofenceEntryExit.Place = place;
+                geofenceEntryExit.Place = await WelteRoClient.Instance.GetSingle<Place>($"Places({geofenceEntryExit.Place_Id})");
             }
 
             if (geofenceEntryExit.EntryEvent == null)

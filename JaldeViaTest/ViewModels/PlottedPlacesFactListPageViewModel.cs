@@ -17,14 +17,14 @@ namespace JaldeVia.Test.ViewModels
     /// </summary>
     public class PlottedPlacesFactListPageViewModel : ViewModelBaseWithInfiniteScroll<Place>
     {
-        private readonly ObservableCollection<Place> _placePositions;
+        private readonly ObservableCollection<Place> _places;
 
-        public PlottedPlacesFactListPageViewModel(FactStatisticProperties properties, ObservableCollection<Place> placePositions)
+        public PlottedPlacesFactListPageViewModel(FactStatisticProperties properties, ObservableCollection<Place> places)
         {
-            _placePositions = placePositions;
+            _places = places;
             // Any change to the shared collection reloads the list, so additions by the map page
             // show up here.
-            _placePositions.CollectionChanged += async (e, a) => await RefreshData();
+            _places.CollectionChanged += async (sender, e) => await RefreshData();
         }
 
         protected override async Task<List<Place>> GetEntitiesAsync(int skip)
@@ -32,7 +32,7 @@ namespace JaldeVia.Test.ViewModels
             await Task.Delay(100);
 
             // Sorted by description descending, e.g. skip 20 returns items 21 to 40 of that order.
-            return _placePositions.OrderByDescending(p => p.Description).Skip(skip).Take(20).ToList();
+            return _places.OrderByDescending(p => p.Description).Skip(skip).Take(PAGE_SIZE).ToList();
         }
 
         protected override bool AreEntitiesEqual(Place first, Place second)

@@ -85,9 +85,7 @@ namespace JaldeVia.Test.ViewModels
 
             // Plotting needs a ready map; if it never becomes ready an error is shown and nothing
             // is loaded.
-            bool result = await ObjectPlotter.AwaitMapReady();
-
-            if (!result)
+            if (!await ObjectPlotter.AwaitMapReady())
             {
                 SetError(AppResources.ErrorMessageMapNotReady);
                 IsLoading = false;
@@ -109,11 +107,11 @@ namespace JaldeVia.Test.ViewModels
                     {
                         // Places already present are skipped to avoid plotting the same Id twice.
                         var placesToRemove = new List<Place>();
-                        foreach (var tempPlace in places)
+                        foreach (var place in places)
                         {
-                            if (Places.Any(p => p.Id == tempPlace.Id))
+                            if (Places.Any(p => p.Id == place.Id))
                             {
-                                placesToRemove.Add(tempPlace);
+                                placesToRemove.Add(place);
                             }
                         }
 
@@ -160,14 +158,14 @@ namespace JaldeVia.Test.ViewModels
         /// <summary>
         /// Does nothing beyond hiding the callout when the place has no plotted entity.
         /// </summary>
-        public void FocusOnPlace(Place position)
+        public void FocusOnPlace(Place place)
         {
             ObjectPlotter.HideCallout();
 
-            if (ObjectPlotter.GetPlottableEntityByObject(position) is PlottableEntityPlace plottablePosition)
+            if (ObjectPlotter.GetPlottableEntityByObject(place) is PlottableEntityPlace plottablePlace)
             {
-                plottablePosition.FitAndZoom();
-                plottablePosition.FocusAndShowCallout();
+                plottablePlace.FitAndZoom();
+                plottablePlace.FocusAndShowCallout();
             }
         }
 

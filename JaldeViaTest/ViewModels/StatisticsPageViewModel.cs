@@ -38,9 +38,9 @@ namespace JaldeVia.Test.ViewModels
         /// Ids with no matching list page are ignored. Each pushed page gets its own copy of the
         /// properties, so changes it makes do not reach this screen.
         /// </summary>
-        private async void StatisticsPageViewModel_OnItemSelected(object obj)
+        private async void StatisticsPageViewModel_OnItemSelected(object selectedItem)
         {
-            var selectedStatistic = obj as Statistic;
+            var selectedStatistic = selectedItem as Statistic;
             if (selectedStatistic != null)
             {
                 var newProperties = Properties.GetCopy();

@@ -50,7 +50,7 @@ namespace JaldeVia.Test.ViewModels
                     throw new Exception("Vehicle group not selected!");
                 }
 
-                var result = await WelteRoClient.Instance.GetList<Trip>($"Trips?$format=json&$orderby=startUtcTimestamp desc&utcStartDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)}&utcEndDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}&vehicleGroup_Id={Properties.SelectedVehicleGroup.Id}&$skip={skip}&$top=20{searchTextAddition}");
+                var result = await WelteRoClient.Instance.GetList<Trip>($"Trips?$format=json&$orderby=startUtcTimestamp desc&utcStartDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)}&utcEndDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}&vehicleGroup_Id={Properties.SelectedVehicleGroup.Id}&$skip={skip}&$top={PAGE_SIZE}{searchTextAddition}");
                 CheckIfLocationsHaveValues(result);
                 return result;
             }
@@ -61,7 +61,7 @@ namespace JaldeVia.Test.ViewModels
                     throw new Exception("Vehicle group not selected!");
                 }
 
-                var result = await WelteRoClient.Instance.GetList<Trip>($"Trips?$format=json&$orderby=startUtcTimestamp desc&utcStartDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)}&utcEndDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}&vehicle_Id={Properties.SelectedVehicle.Id}&$skip={skip}&$top=20{searchTextAddition}");
+                var result = await WelteRoClient.Instance.GetList<Trip>($"Trips?$format=json&$orderby=startUtcTimestamp desc&utcStartDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateStart)}&utcEndDate={Common.Helpers.GetODataDateString(properties.DateTimeMode.DateTimeRange.DateEnd)}&vehicle_Id={Properties.SelectedVehicle.Id}&$skip={skip}&$top={PAGE_SIZE}{searchTextAddition}");
                 CheckIfLocationsHaveValues(result);
                 return result;
             }

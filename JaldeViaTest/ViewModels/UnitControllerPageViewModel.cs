@@ -135,8 +135,7 @@ namespace JaldeVia.Test.ViewModels
             try
             {
                 IsLoading = true;
-                var vehicle = await WelteRoClient.Instance.GetSingle<Vehicle>($"Vehicles({vehicleId})?$expand=outputPorts($orderby=portNo),usageStatistics");
-                Vehicle = vehicle;
+                Vehicle = await WelteRoClient.Instance.GetSingle<Vehicle>($"Vehicles({vehicleId})?$expand=outputPorts($orderby=portNo),usageStatistics");
 
                 var styles = await WelteRoClient.Instance.GetList<OutputStyle>($"OutputStyles?$orderby=order");
                 // Only the off and normal styles are offered. If none remain, SelectedOutputStyle

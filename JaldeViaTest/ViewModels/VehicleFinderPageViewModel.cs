@@ -41,7 +41,7 @@ namespace JaldeVia.Test.ViewModels
 			// nothing.
 			var searchFilter = string.IsNullOrWhiteSpace(SearchText) ? "" : $"and (contains(description, '{escapedSearchText}') or contains(unit_Description, '{escapedSearchText}') or contains(registration, '{escapedSearchText}'))";
 			// Pages of 20 ordered by description; skip 40 returns the third page.
-			return await WelteRoClient.Instance.GetList<Vehicle>($"Vehicles?$format=json&$select=ignitionOn,description,registration,odometer,vin,unit_Description,lastKnownEventUtcTimestamp,id,description,vehicleIcon&$orderby=description&$filter=vehicleGroups/any(x: x/id eq {SelectedVehicleGroup.Id}){searchFilter}&$skip={skip}&$top={20}");
+			return await WelteRoClient.Instance.GetList<Vehicle>($"Vehicles?$format=json&$select=ignitionOn,description,registration,odometer,vin,unit_Description,lastKnownEventUtcTimestamp,id,description,vehicleIcon&$orderby=description&$filter=vehicleGroups/any(x: x/id eq {SelectedVehicleGroup.Id}){searchFilter}&$skip={skip}&$top={PAGE_SIZE}");
 		}
 
 		protected override bool AreEntitiesEqual(Vehicle first, Vehicle second)

@@ -125,10 +125,8 @@ namespace JaldeVia.Test.ViewModels
             {
                 // All facts are started before any is awaited, so they resolve concurrently; an
                 // empty Facts collection just completes at once.
-                foreach (VehicleFact tempFact in this.Facts)
+                foreach (VehicleFact fact in this.Facts)
                 {
-                    // Needed to prevent variable from being referenced in a closure.
-                    var fact = tempFact;
                     // Each fact catches its own failure, so one failing fact does not stop the
                     // others and is reported under that fact's description.
                     Task loadTask = this.LoadFactValue(fact);

@@ -33,10 +33,9 @@ namespace JaldeVia.Test.ViewModels
             // end the OData string literal early. A blank or whitespace-only search adds no
             // filter.
             var searchFilter = string.IsNullOrWhiteSpace(SearchText) ? "" : $"&$filter=contains(description, '{Uri.EscapeDataString(SearchText.Replace("'", "''"))}')";
-            var count = 20;
             // Description ends the sort order, so pages of twenty keep a fixed order across skip
             // values.
-            return await WelteRoClient.Instance.GetList<VehicleGroup>($"VehicleGroups?$orderby=isFavourite desc, isAll desc, description{searchFilter}&$skip={skip}&$top={count}");
+            return await WelteRoClient.Instance.GetList<VehicleGroup>($"VehicleGroups?$orderby=isFavourite desc, isAll desc, description{searchFilter}&$skip={skip}&$top={PAGE_SIZE}");
         }
 
         protected override bool AreEntitiesEqual(VehicleGroup first, VehicleGroup second)

@@ -229,13 +229,13 @@ namespace JaldeVia.Test.ViewModels
             // Takes copies from the repository so that changing a mode's range on this page does
             // not affect other pages.
             this.DateTimeModes = new ObservableCollection<DateTimeMode>(DateTimeModeRepository.Instance.GetAllModesCopy());
-            DateTimeMode tempMode = this.Properties.DateTimeMode;
+            DateTimeMode originalMode = this.Properties.DateTimeMode;
             // FirstOrDefault returns null when the stored Id is not among the copies, and the next
             // line then throws.
-            var mode = this.DateTimeModes.FirstOrDefault(m => m.Id == tempMode.Id);
+            var mode = this.DateTimeModes.FirstOrDefault(m => m.Id == originalMode.Id);
             // The range is copied again so the selected mode keeps its own values instead of
             // sharing the caller's range.
-            mode.DateTimeRange = tempMode.DateTimeRange.GetCopy();
+            mode.DateTimeRange = originalMode.DateTimeRange.GetCopy();
             mode.RefreshRange();
             this.Properties.DateTimeMode = mode;
             // Set before the handler is attached, so the mode assignment just above does not

@@ -110,7 +110,7 @@ namespace JaldeVia.Test.ViewModels
 
             if (selectedEntityList != null && selectedEntityList.Count > 0)
             {
-                await MainMapMapPageViewModel.Instance.RemoveMultupleObjects(selectedEntityList);
+                await MainMapMapPageViewModel.Instance.RemoveMultipleObjects(selectedEntityList);
             }
         }
 

@@ -74,45 +74,45 @@ namespace JaldeVia.Test.ViewModels
                     receivedCount = 0;
                 }
                 var page = receivedCount / PAGE_SIZE;
-                var entities = await GetEntitiesByPageAsync(page);
-                receivedCount += entities?.Count ?? 0;
+                var newEntities = await GetEntitiesByPageAsync(page);
+                receivedCount += newEntities?.Count ?? 0;
 
                 await Task.Delay(10);
-                if (entities == null || entities.Count == 0)
+                if (newEntities == null || newEntities.Count == 0)
                 {
                     // A null or empty page ends paging for good until the next refresh.
                     shouldStop = true;
                 }
-                if (entities == null)
+                if (newEntities == null)
                 {
                     TotalRecordsForFlow = Entities.Count;
                     await Task.Delay(10);
                 }
                 else
                 {
-                    var numberOfRecords = entities.Count;
-                    RemoveDuplicateEntities(entities);
+                    var numberOfRecords = newEntities.Count;
+                    RemoveDuplicateEntities(newEntities);
                     // The short-page check uses the count from before duplicates were removed, so
                     // a page of 20 that had overlapping rows still counts as a full page.
                     if (numberOfRecords < PAGE_SIZE)
                     {
-                        TotalRecordsForFlow = Entities.Count + entities.Count;
+                        TotalRecordsForFlow = Entities.Count + newEntities.Count;
                         await Task.Delay(10);
                     }
                 }
-                if (entities != null && entities.Count > 0)
+                if (newEntities != null && newEntities.Count > 0)
                 {
-                    Entities.AddRange(entities);
+                    Entities.AddRange(newEntities);
                 }
                 else
                 {
                     // Clearing and re-adding the same items raises change notifications on the
                     // collection even though its content stays the same.
-                    var temp = new List<TEntity>(Entities);
+                    var shownEntities = new List<TEntity>(Entities);
                     Entities.Clear();
-                    Entities.AddRange(temp);
+                    Entities.AddRange(shownEntities);
                 }
-                entities = null;
+                newEntities = null;
             }
             catch (Exception ex)
             {
@@ -123,9 +123,9 @@ namespace JaldeVia.Test.ViewModels
                 // set, so a later scroll can try again.
                 TotalRecordsForFlow = Entities.Count;
                 await Task.Delay(10);
-                var temp = new List<TEntity>(Entities);
+                var shownEntities = new List<TEntity>(Entities);
                 Entities.Clear();
-                Entities.AddRange(temp);
+                Entities.AddRange(shownEntities);
             }
             finally
             {
@@ -142,16 +142,16 @@ namespace JaldeVia.Test.ViewModels
         /// <summary>
         /// Removes at most one match per row already shown, and changes the list it is given.
         /// </summary>
-        private void RemoveDuplicateEntities(List<TEntity> entities)
+        private void RemoveDuplicateEntities(List<TEntity> newEntities)
         {
-            if (entities != null && entities.Count > 0)
+            if (newEntities != null && newEntities.Count > 0)
             {
                 for (int i = 0; i < Entities.Count; i++)
                 {
-                    var first = entities.FirstOrDefault(e => AreEntitiesEqual(e, Entities[i]));
+                    var first = newEntities.FirstOrDefault(e => AreEntitiesEqual(e, Entities[i]));
                     if (first != null)
                     {
-                        entities.Remove(first);
+                        newEntities.Remove(first);
                     }
                 }
             }

@@ -85,7 +85,7 @@ namespace JaldeVia.Test.ViewModels
             };
             contentPage.ToolbarItems.Clear();
             contentPage.ToolbarItems.Add(button);
-            contentPage.SizeChanged += async (evnt, e) =>
+            contentPage.SizeChanged += async (sender, e) =>
             {
                 // The short delay gives the page time to take its new width before it is read.
                 await Task.Delay(10);
