@@ -9,8 +9,8 @@ namespace JaldeVia.Test.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Null passes through as null; any other non-DateTime value throws on the cast.
-            DateTime? dateResult = (DateTime?)value;
-            return dateResult == null ? null : (DateTime?)dateResult?.ToUserDateTime();
+            DateTime? date = (DateTime?)value;
+            return date == null ? null : date?.ToUserDateTime();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -480,13 +480,13 @@ namespace JaldeVia.Test.Logic
             {
                 // LogoImage is expected as "prefix:id". Only the second segment is used, matched
                 // against each asset's Description; for example "x:abc" matches Description "abc".
-                var customAssetIdFromDefinition = customThemeJson.LogoImage.Split(':');
+                var assetReferenceParts = customThemeJson.LogoImage.Split(':');
 
-                if (customAssetIdFromDefinition.Length > 1)
+                if (assetReferenceParts.Length > 1)
                 {
                     if (customTheme.Assets != null && customTheme.Assets.Any())
                     {
-                        var assetIdString = customAssetIdFromDefinition[1];
+                        var assetIdString = assetReferenceParts[1];
                         foreach (var asset in customTheme.Assets)
                         {
                             // The first matching asset that has contents wins. A match without
@@ -495,7 +495,7 @@ namespace JaldeVia.Test.Logic
                             {
                                 if (asset.Contents != null)
                                 {
-                                    MainLogoImage = Base64Helper.ImageFromBase64(asset.Contents);
+                                    MainLogoImage = Base64Helper.ImageFromBytes(asset.Contents);
                                     return true;
                                 }
                             }
@@ -511,12 +511,12 @@ namespace JaldeVia.Test.Logic
             if (!string.IsNullOrEmpty(customThemeJson.AppBackgroundImage))
             {
                 // Same "prefix:id" form and matching rules as the logo above.
-                var customAssetIdFromDefinition = customThemeJson.AppBackgroundImage.Split(':');
-                if (customAssetIdFromDefinition.Length > 1)
+                var assetReferenceParts = customThemeJson.AppBackgroundImage.Split(':');
+                if (assetReferenceParts.Length > 1)
                 {
                     if (customTheme.Assets != null && customTheme.Assets.Any())
                     {
-                        var assetIdString = customAssetIdFromDefinition[1];
+                        var assetIdString = assetReferenceParts[1];
                         foreach (var asset in customTheme.Assets)
                         {
                             if (asset.Description == assetIdString)
@@ -525,11 +525,11 @@ namespace JaldeVia.Test.Logic
                                 {
                                     if (Device.Idiom == TargetIdiom.Phone)
                                     {
-                                        AppBackgroundImage = Base64Helper.ImageFromBase64(asset.Contents);
+                                        AppBackgroundImage = Base64Helper.ImageFromBytes(asset.Contents);
                                     }
                                     else
                                     {
-                                        AppBackgroundImage = Base64Helper.ImageFromBase64(asset.Contents);
+                                        AppBackgroundImage = Base64Helper.ImageFromBytes(asset.Contents);
                                     }
                                     return true;
                                 }
@@ -550,7 +550,7 @@ namespace JaldeVia.Test.Logic
 
             if (logo != null)
             {
-                MainLogoImage = Base64Helper.ImageFromBase64(logo);
+                MainLogoImage = Base64Helper.ImageFromBytes(logo);
                 return true;
             }
 

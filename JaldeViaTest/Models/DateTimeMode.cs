@@ -196,15 +196,13 @@ namespace JaldeVia.Test.Models
         /// </summary>
         public DateTimeMode GetCopy()
         {
-            var dtm = new DateTimeMode()
+            return new DateTimeMode()
             {
                 Id = Id,
                 DateTimeRange = DateTimeRange.GetCopy(),
                 Description = Description,
                 OrderNumber = OrderNumber
             };
-
-            return dtm;
         }
     }
 }

@@ -23,13 +23,11 @@ namespace JaldeVia.Test.Models
         /// </summary>
         public DateTimeRange GetCopy()
         {
-            var rng = new DateTimeRange
+            return new DateTimeRange
             {
                 DateStart = DateStart,
                 DateEnd = DateEnd
             };
-
-            return rng;
         }
     }
 }

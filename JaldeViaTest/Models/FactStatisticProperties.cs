@@ -59,7 +59,7 @@ namespace JaldeVia.Test.Models
         /// </summary>
         public FactStatisticProperties GetCopy()
         {
-            var cpy = new FactStatisticProperties()
+            return new FactStatisticProperties()
             {
                 DateTimeMode = DateTimeMode.GetCopy(),
                 FactMode = FactMode,
@@ -70,8 +70,6 @@ namespace JaldeVia.Test.Models
                 CurrentFact = CurrentFact,
                 CurrentStatistic = CurrentStatistic
             };
-
-            return cpy;
         }
 
         /// <summary>

@@ -72,22 +72,22 @@ namespace JaldeVia.Test.Models
         /// </summary>
         private static List<int> Masks = new List<int>()
         {
-            System.Convert.ToInt32("0x00000001", 16),
-            System.Convert.ToInt32("0x00000002", 16),
-            System.Convert.ToInt32("0x00000004", 16),
-            System.Convert.ToInt32("0x00000008", 16),
-            System.Convert.ToInt32("0x00000010", 16),
-            System.Convert.ToInt32("0x00000020", 16),
-            System.Convert.ToInt32("0x00000100", 16),
-            System.Convert.ToInt32("0x00000200", 16),
-            System.Convert.ToInt32("0x00000400", 16),
-            System.Convert.ToInt32("0x00000800", 16),
-            System.Convert.ToInt32("0x00001000", 16),
-            System.Convert.ToInt32("0x00002000", 16),
-            System.Convert.ToInt32("0x00004000", 16),
-            System.Convert.ToInt32("0x00008000", 16),
-            System.Convert.ToInt32("0x00010000", 16),
-            System.Convert.ToInt32("0x00020000", 16)
+            0x00000001,
+            0x00000002,
+            0x00000004,
+            0x00000008,
+            0x00000010,
+            0x00000020,
+            0x00000100,
+            0x00000200,
+            0x00000400,
+            0x00000800,
+            0x00001000,
+            0x00002000,
+            0x00004000,
+            0x00008000,
+            0x00010000,
+            0x00020000
         };
 
         /// <summary>

@@ -13,10 +13,10 @@ namespace JaldeVia.Test.Utils
         {
             // Throws FormatException when the text is not valid Base64.
             byte[] imageAsBytes = Convert.FromBase64String(base64Picture);
-            return ImageFromBase64(imageAsBytes);
+            return ImageFromBytes(imageAsBytes);
         }
 
-        public static ImageSource ImageFromBase64(byte[] imageBytes)
+        public static ImageSource ImageFromBytes(byte[] imageBytes)
         {
             // Each time the image is read it gets a new stream over the same byte array.
             return ImageSource.FromStream(() => new MemoryStream(imageBytes));

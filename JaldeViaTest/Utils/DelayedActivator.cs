@@ -12,15 +12,15 @@ namespace JaldeVia.Test.Utils
     public class DelayedActivator
     {
         private Action actionToExecute;
-        private int milisecondsToWait;
+        private int millisecondsToWait;
         private Task workerTask;
         private SemaphoreSlim semaphore;
         private bool workerShouldStop;
 
-        public DelayedActivator(Action actionToExecute, int milisecondsToWait = 300)
+        public DelayedActivator(Action actionToExecute, int millisecondsToWait = 300)
         {
             this.actionToExecute = actionToExecute;
-            this.milisecondsToWait = milisecondsToWait;
+            this.millisecondsToWait = millisecondsToWait;
             semaphore = new SemaphoreSlim(1);
         }
 
@@ -50,7 +50,7 @@ namespace JaldeVia.Test.Utils
             Stopwatch stopwatch = Stopwatch.StartNew();
             // Polls every 10 ms so that a stop request ends the wait soon instead of after the
             // full delay.
-            while (stopwatch.ElapsedMilliseconds < milisecondsToWait && !workerShouldStop)
+            while (stopwatch.ElapsedMilliseconds < millisecondsToWait && !workerShouldStop)
             {
                 await Task.Delay(10);
             }

@@ -145,10 +145,10 @@ namespace JaldeVia.Test.Logic.ActiveTracking
         private async Task RemoveTrail()
         {
             await positionUpdater.Stop();
-            foreach (PlottableEntityLastKnownPosition l in objectPlotter.PlottableEntities.RelatedLastKnownPositions.Entities)
+            foreach (PlottableEntityLastKnownPosition entity in objectPlotter.PlottableEntities.RelatedLastKnownPositions.Entities)
             {
-                l.LastKnownPosition.Trail = new List<Event>();
-                l.RelatedEvents.RemoveListFromMap();
+                entity.LastKnownPosition.Trail = new List<Event>();
+                entity.RelatedEvents.RemoveListFromMap();
             }
         }
 

@@ -149,7 +149,7 @@ namespace JaldeVia.Test.Logic.ActiveTracking
             Stopwatch stopwatch = Stopwatch.StartNew();
             while (!stop && stopwatch.ElapsedMilliseconds < REFRESH_INTERVAL_SECONDS * 1000)
             {
-                await Task.Delay(REFRESH_INTERVAL_SECONDS);
+                await Task.Delay(10);
             }
         }
 

@@ -248,8 +248,7 @@ namespace JaldeVia.Test.Logic.Facts
 
             if (properties.CurrentFact.Id == Constants.PLACE_FACT_PLOT)
             {
-                long itemCount = 1;
-                properties.CurrentFact.ItemCount = itemCount;
+                properties.CurrentFact.ItemCount = 1;
             }
         }
     }
