@@ -42,11 +42,11 @@ namespace JaldeVia.Test.Pages.Facts
 
             // Work on a copy so refreshing the range and setting CurrentFact for the detail page
             // leave this page's own properties unchanged.
-            var temp = _viewModel.Properties.GetCopy();
-            temp.DateTimeMode.RefreshRange();
-            temp.CurrentFact = fact;
+            var properties = _viewModel.Properties.GetCopy();
+            properties.DateTimeMode.RefreshRange();
+            properties.CurrentFact = fact;
 
-            await FactManager.NavigateToFactPage(temp, Navigation);
+            await FactManager.NavigateToFactPage(properties, Navigation);
         }
 
         protected override void OnAppearing()
@@ -146,7 +146,7 @@ namespace JaldeVia.Test.Pages.Facts
 
                 // Fixed at 170 high, so tiles line up across columns whatever length their
                 // description is. The row form sets no height and sizes to its content.
-                var factStatus = new StackLayout
+                var tileView = new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
                     Spacing = 0,
@@ -220,7 +220,7 @@ namespace JaldeVia.Test.Pages.Facts
                 // changes, both layouts can show at once or neither can. The binding source is
                 // ThePage rather than the item, because the column count lives on the page's view
                 // model and not on each fact.
-                factStatus.SetBinding(StackLayout.IsVisibleProperty, new Binding("BindingContext.DesiredColumnCount", source: ThePage) { Converter = FindConverter("DoesNotEqualOneToBoolConverter") });
+                tileView.SetBinding(StackLayout.IsVisibleProperty, new Binding("BindingContext.DesiredColumnCount", source: ThePage) { Converter = FindConverter("DoesNotEqualOneToBoolConverter") });
 
                 var rowIcon = new Image();
                 rowIcon.SetBinding(Image.SourceProperty, new Binding("Id", converter: factToImageConverter));
@@ -269,7 +269,7 @@ namespace JaldeVia.Test.Pages.Facts
                 };
                 rowSeparator.SetBinding(BoxView.ColorProperty, new Binding("Id", converter: factToColorConverter));
 
-                var deviceItemView = new StackLayout
+                var rowView = new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     Spacing = 0,
@@ -319,8 +319,8 @@ namespace JaldeVia.Test.Pages.Facts
 
                 // Visible only when the column count equals one, which makes this the
                 // single-column row form of the tile above. Its converter key must stay paired
-                // with DoesNotEqualOneToBoolConverter on factStatus.
-                deviceItemView.SetBinding(StackLayout.IsVisibleProperty, new Binding("BindingContext.DesiredColumnCount", source: ThePage) { Converter = FindConverter("EqualsOneToBoolConverter") });
+                // with DoesNotEqualOneToBoolConverter on tileView.
+                rowView.SetBinding(StackLayout.IsVisibleProperty, new Binding("BindingContext.DesiredColumnCount", source: ThePage) { Converter = FindConverter("EqualsOneToBoolConverter") });
 
                 var loadingView = new LoadingView();
                 // Passes the fact itself down as the LoadingView's binding context, so the view
@@ -349,8 +349,8 @@ namespace JaldeVia.Test.Pages.Facts
                             // because their visibility bindings never let both show together.
                             Children =
                             {
-                                factStatus,
-                                deviceItemView
+                                tileView,
+                                rowView
                             }
                         },
                         loadingGrid
@@ -362,10 +362,10 @@ namespace JaldeVia.Test.Pages.Facts
         /// <summary>
         /// Static factory, so the template does not depend on the page instance.
         /// </summary>
-        private static global::Xamarin.Forms.DataTemplate CreateListLoadingTemplate() {
+        private static DataTemplate CreateListLoadingTemplate() {
             // The lambda runs once per realized row, so each row gets its own cell and view.
-            return new global::Xamarin.Forms.DataTemplate(() => new global::Xamarin.Forms.ViewCell {
-                View = new global::JaldeVia.Test.Views.Common.ListLoadingView()
+            return new DataTemplate(() => new ViewCell {
+                View = new ListLoadingView()
             });
         }
     }

@@ -26,10 +26,9 @@ namespace JaldeVia.Test.Pages.Finders
         {
             if(item is PlaceGroup placeGroup)
             {
-                var placeFinderPageViewModel = PlaceFinderPageViewModel.Instance;
                 // Set before the push so the selection is already in place when the new page is
                 // built.
-                placeFinderPageViewModel.SelectedPlaceGroup = placeGroup;
+                PlaceFinderPageViewModel.Instance.SelectedPlaceGroup = placeGroup;
                 await Navigation.PushAsync(new PlaceFinderPage());
             }
         }

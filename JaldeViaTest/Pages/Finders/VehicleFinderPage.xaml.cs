@@ -53,10 +53,10 @@ namespace JaldeVia.Test.Pages.Finders
 
         private async void OnVehicleGroupTapped(object sender, EventArgs e)
         {
-            var field = _viewModel.SelectedVehicleGroup;
+            var vehicleGroup = _viewModel.SelectedVehicleGroup;
             // Does nothing until a group is selected.
-            if (field != null)
-                await OpenProperPage(field, null);
+            if (vehicleGroup != null)
+                await OpenProperPage(vehicleGroup, null);
         }
 
         private async Task OpenProperPage(VehicleGroup vehicleGroup, Vehicle vehicle)

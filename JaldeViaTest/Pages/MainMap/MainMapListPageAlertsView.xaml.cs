@@ -1,3 +1,4 @@
+using JaldeVia.Test.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -6,12 +7,12 @@ namespace JaldeVia.Test.Pages.MainMap
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MainMapListPageAlertsView : ContentView
 	{
-		JaldeVia.Test.ViewModels.MainMapListPageAlertsViewModel viewModel;
+		MainMapListPageAlertsViewModel viewModel;
 		
-		public MainMapListPageAlertsView (JaldeVia.Test.ViewModels.MainMapListPageViewModel	parentViewModel)
+		public MainMapListPageAlertsView (MainMapListPageViewModel	parentViewModel)
 		{
 			this.InitializeComponent ();
-			this.viewModel	=	new JaldeVia.Test.ViewModels.MainMapListPageAlertsViewModel (parentViewModel);
+			this.viewModel	=	new MainMapListPageAlertsViewModel (parentViewModel);
 			// XAML bindings such as Entities, LoadingCommand and IsRefreshing resolve against this
 			// alerts view model, built from the parent's view model.
 			this.BindingContext	=	this.viewModel;

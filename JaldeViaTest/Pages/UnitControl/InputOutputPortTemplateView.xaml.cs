@@ -1,9 +1,10 @@
 using System.CodeDom.Compiler;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace JaldeVia.Test.Pages.UnitControl
 {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InputOutputPortTemplateView : ContentView
     {
     	public InputOutputPortTemplateView() 

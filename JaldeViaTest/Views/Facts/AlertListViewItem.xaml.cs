@@ -40,7 +40,7 @@ namespace JaldeVia.Test.Views.Facts
 
         void UpdateOuterContainerStyle()
         {
-            OuterContainer.StyleClass = new List<string>() { Convert.ToString(ItemStyleClass) };
+            OuterContainer.StyleClass = new List<string>() { ItemStyleClass };
         }
     }
 }

@@ -40,7 +40,7 @@ namespace JaldeVia.Test.Views.Facts
 		{
 			// Replaces the whole list, so OuterContainer only ever carries the one current class
 			// and never accumulates earlier ones.
-			OuterContainer.StyleClass = new List<string>() { Convert.ToString(ItemStyleClass) };
+			OuterContainer.StyleClass = new List<string>() { ItemStyleClass };
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace JaldeVia.Test.Views.Facts
         /// Default "flow-list-view-item" applies when nothing sets ItemStyleClass; the changed
         /// callback runs only on real changes, so the constructor must apply the default itself.
         /// </summary>
-        public static BindableProperty ItemStyleClassProperty = BindableProperty.Create(nameof(ItemStyleClass), typeof(string), typeof(TripListItemView), "flow-list-view-item", BindingMode.OneWay, null, HandleItemStyleClassChanged, null, null, null);
+        public static BindableProperty ItemStyleClassProperty = BindableProperty.Create(nameof(ItemStyleClass), typeof(string), typeof(TripListItemView), "flow-list-view-item", BindingMode.OneWay, null, HandleItemStyleClassChanged);
 
         public string ItemStyleClass
         {
@@ -37,9 +37,8 @@ namespace JaldeVia.Test.Views.Facts
         }
         void UpdateOuterContainerStyle()
         {
-            // Replaces the whole class list with one entry; a null ItemStyleClass becomes an empty
-            // string.
-            OuterContainer.StyleClass = new List<string> { Convert.ToString(ItemStyleClass) };
+            // Replaces the whole class list with one entry.
+            OuterContainer.StyleClass = new List<string> { ItemStyleClass };
         }
     }
 }

@@ -53,7 +53,7 @@ namespace JaldeVia.Test.Views.Facts
         {
             // The list is replaced rather than appended to, so a previous class never stays on the
             // container.
-            this.OuterContainer.StyleClass = new List<string>() { Convert.ToString(this.ItemStyleClass) };
+            this.OuterContainer.StyleClass = new List<string>() { this.ItemStyleClass };
         }
 
         #endregion

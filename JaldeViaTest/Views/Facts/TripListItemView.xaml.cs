@@ -44,9 +44,8 @@ namespace JaldeVia.Test.Views.Facts
 
         void UpdateOuterContainerStyle()
         {
-            // Convert.ToString turns a null ItemStyleClass into an empty string, so the list
-            // always holds one entry and replaces any classes set on OuterContainer in XAML.
-            this.OuterContainer.StyleClass = new List<string>() { System.Convert.ToString(ItemStyleClass) };
+            // The list holds one entry and replaces any classes set on OuterContainer in XAML.
+            this.OuterContainer.StyleClass = new List<string>() { ItemStyleClass };
         }
 
         #endregion

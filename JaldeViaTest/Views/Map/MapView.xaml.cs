@@ -38,15 +38,13 @@ namespace JaldeVia.Test.Views.Map
 
         private void InitArrows()
         {
-            var leftArrowRecognizer = new TapGestureRecognizer();
-            // The recognizer names are crossed, but each arrow is wired to its own handler:
-            // RightArrow scrolls right, LeftArrow scrolls left.
-            leftArrowRecognizer.Tapped += RightArrow_Clicked;
-            RightArrow.GestureRecognizers.Add(leftArrowRecognizer);
-
             var rightArrowRecognizer = new TapGestureRecognizer();
-            rightArrowRecognizer.Tapped += LeftArrow_Clicked;
-            LeftArrow.GestureRecognizers.Add(rightArrowRecognizer);
+            rightArrowRecognizer.Tapped += RightArrow_Clicked;
+            RightArrow.GestureRecognizers.Add(rightArrowRecognizer);
+
+            var leftArrowRecognizer = new TapGestureRecognizer();
+            leftArrowRecognizer.Tapped += LeftArrow_Clicked;
+            LeftArrow.GestureRecognizers.Add(leftArrowRecognizer);
         }
 
         private async void LeftArrow_Clicked(object sender, EventArgs e)
@@ -94,8 +92,7 @@ namespace JaldeVia.Test.Views.Map
         {
             // The right arrow shows only when the buttons are wider than the visible strip, e.g.
             // 420 wide content in a 360 wide scroll view.
-            var isVisible = !(BottomStackLayout.Width <= BottomScrollView.Width);
-            RightArrow.IsVisible = isVisible;
+            RightArrow.IsVisible = !(BottomStackLayout.Width <= BottomScrollView.Width);
         }
 
         private void ScrollView_OnScrolled(object sender, ScrolledEventArgs e)

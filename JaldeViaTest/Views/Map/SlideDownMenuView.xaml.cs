@@ -87,7 +87,7 @@ namespace JaldeVia.Test.Views.Map
 
              // Added after the width was measured, so the extra height on iOS does not change the
              // width.
-             if (Device.RuntimePlatform == "iOS")
+             if (Device.RuntimePlatform == Device.iOS)
              {
                  HeightRequest += 20;
              }

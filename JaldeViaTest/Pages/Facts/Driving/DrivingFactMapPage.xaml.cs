@@ -40,7 +40,7 @@ namespace JaldeVia.Test.Pages.Facts.Driving
                 if (_viewModelSet) return;
                 _viewModelSet = true;
 
-                _viewModel = (BindingContext as DrivingFactPageViewModel).DrivingFactMapPageViewModel;
+                _viewModel = vm.DrivingFactMapPageViewModel;
                 BindingContext = _viewModel;
                 _viewModel.RefreshData();
             }

@@ -14,8 +14,8 @@ using TranslateExtension = JaldeVia.Test.Logic.TranslateExtension;
 
 namespace JaldeVia.Test.Pages.Facts.PlaceEntryExits
 {
-	[global::Xamarin.Forms.Xaml.XamlCompilation (global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-	public partial class PlaceEntryExitsFactListPage : global::Xamarin.Forms.ContentPage
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class PlaceEntryExitsFactListPage : ContentPage
 	{
 		private readonly PlaceEntryExitsFactListPageViewModel _viewModel;
 		
@@ -36,9 +36,9 @@ namespace JaldeVia.Test.Pages.Facts.PlaceEntryExits
 		private async void ViewModelOnOnItemSelected(object item)
 		{
 			// Taps on items of any other type open nothing.
-			if (item is GeofenceEntryExit place)
+			if (item is GeofenceEntryExit placeEntryExit)
 			{
-				await Navigation.PushAsync(new PlaceEntryExitsFactMapPage(place));
+				await Navigation.PushAsync(new PlaceEntryExitsFactMapPage(placeEntryExit));
 			}
 		}
 		

@@ -29,13 +29,13 @@ namespace JaldeVia.Test.Pages.Facts.Places
 
             // Both the context inherited from the tabbed page and the one the constructor sets
             // arrive here as the parent view model.
-            var viewModelObj = BindingContext as PlottedPlacesFactPageViewModel;
-            if (viewModelObj != null && !viewModelSet)
+            var parentViewModel = BindingContext as PlottedPlacesFactPageViewModel;
+            if (parentViewModel != null && !viewModelSet)
             {
                 // Only the first one is unwrapped, because assigning BindingContext below raises
                 // this method again.
                 viewModelSet = true;
-                viewModel = viewModelObj.PlottedPlacesFactMapPageViewModel;
+                viewModel = parentViewModel.PlottedPlacesFactMapPageViewModel;
                 BindingContext = viewModel;
             }
         }
